@@ -1,0 +1,7 @@
+namespace JG_Lib.Interaction_System
+{
+    public enum InteractType
+    {
+        External,Tag, Player
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections;
+
+using UnityEngine;
+
+namespace JG_Lib.Interaction_System
+{
+    public class R_SetTimeScale : Reaction
+    {
+        [SerializeField] private float targetScale = 1;
+        [SerializeField] private float changeDuration = .25f;
+
+        [Header("Read Only")]
+        private float counter = 0;
+
+        private void Reset() {
+            waitEndType = WaitEndType.TillDone;
+        }
+        protected  override IEnumerator Activate()
+        {
+            float startScale = Time.timeScale;
+            
+            // Lerp clamps counter at 1, so timeScale lands exactly on targetScale and the loop
+            // ends.
+            while (Time.timeScale != targetScale)
+            {
+                // Unscaled time keeps the ramp at real-time length as the scale nears zero: 0.25 s
+                // at 60 fps takes about 15 frames.
+                counter += Time.unscaledDeltaTime / changeDuration;
+                Time.timeScale = Mathf.Lerp(startScale,targetScale,counter);
+                yield return null;
+            }
+
+            isDone = true;
+        }
+        /// <summary>
+        /// counter is reset here, not in Activate.
+        /// </summary>
+        protected  override void SpecialInit() {
+            counter = 0;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+
+namespace JG_Lib.Utility
+{
+    public class MatchRotation : MonoBehaviour
+    {
+        [Tooltip("Higher Priority Than Tag")]
+        [SerializeField] Transform rotSource;
+        [Tooltip("Lower Priority Than Tag")]
+        [SerializeField] string posMatchingTag = "";
+        [SerializeField] float turnSpeed = 220;
+
+        void Start()
+        {
+            // An assigned rotSource wins, and the tag is searched only once at Start.
+            if (rotSource) return;
+            if (string.IsNullOrEmpty(posMatchingTag) || posMatchingTag == "Untagged") return;
+            rotSource = GameObject.FindGameObjectWithTag(posMatchingTag).transform; //finding tags is slow, so once after game starts;
+        }
+        void OnEnable()
+        {
+            // The rotation snaps fully on enable, and Update then eases.
+            transform.rotation = rotSource.rotation;
+        }
+        void Update()
+        {
+            var targetRot = rotSource.rotation;
+            // t = 220 × 0.0167 at 60 fps is about 3.7, clamped to 1, so it matches at once.
+            var finalRot = Quaternion.Lerp(transform.rotation, targetRot, turnSpeed * Time.deltaTime);
+            transform.rotation = finalRot;
+        }
+    }
+
+}
