@@ -131,14 +131,14 @@ namespace JG_Lib
     }
     public static class StringExtentions
     {
-        public static string GetString(string[] strings)
+        public static string GetString(this string[] strings)
         {
             return GetString(strings.ToList());
         }
         /// <summary>
         /// For example, {"a","b"} gives "(a,b)". Null or empty input gives "".
         /// </summary>
-        public static string GetString(List<string> strings)
+        public static string GetString(this List<string> strings)
         {
             if (strings == null || strings.Count == 0) return "";
             string str = "(";

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Calico.Scripts.JG_Lib.Utility;
 using JG_Lib.Interaction_System;
 
 namespace JG_Lib.Saving

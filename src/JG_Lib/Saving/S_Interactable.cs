@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Calico.Scripts.JG_Lib.Utility;
 using JG_Lib.Interaction_System;
 using JG_Lib.Utility;
 

@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using Assets.Calico.Scripts.JG_Lib.Utility;
 
 namespace JG_Lib.Saving
 {

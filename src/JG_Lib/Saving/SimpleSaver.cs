@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using Assets.Calico.Scripts.JG_Lib.Utility;
 using JG_Lib.Utility;
 
 namespace JG_Lib.Saving
