@@ -1,5 +1,4 @@
 using System;
-using JG_Lib.StringGuid;
 using UnityEngine;
 
 [Serializable]

@@ -12,12 +12,12 @@ public class JG_GameEventBoolCheckSwitcher : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        eventToListenTo.Connect(action: OnCombatModeChanged);
+        eventToListenTo.Connect(callBack: OnCombatModeChanged);
     }
 
     private void OnDisable()
     {
-        eventToListenTo.Disconnect(action: OnCombatModeChanged);
+        eventToListenTo.Disconnect(callBack: OnCombatModeChanged);
     }
 
 

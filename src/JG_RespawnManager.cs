@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using JG_Lib.Saving;
 using JG_Lib.Utility;
 using UnityEngine;
+using WellaNor.Utility;
 
 /// <summary>
 /// Singleton that remembers, per respawner type, where the player last entered a level and with
@@ -162,7 +163,7 @@ public class JG_RespawnManager : Singleton<JG_RespawnManager>
 
     void RequestContinueGame()
     {
-        var alreadyLoadedLevelData = Singleton<JG_SavingSystem>.instance.GetCurrSlotData();
+        var alreadyLoadedLevelData = Singleton<JG_SavingSystem>.instance.GetCurrSlotData(true);
         Singleton<LevelsManagerAdv>.instance.ContinueGame(alreadyLoadedLevelData);
     }
 

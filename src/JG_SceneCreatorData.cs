@@ -1,4 +1,3 @@
-using JG_Lib.StringGuid;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "SceneCreatorData", menuName = "JG_Lib/Create Level/SceneCreatorData")]

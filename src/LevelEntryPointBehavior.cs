@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using JG_Lib.Utility;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using WellaNor.Utility;
 
 [ExecuteAlways]
 public class LevelEntryPointBehavior : MonoBehaviour

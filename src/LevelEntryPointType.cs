@@ -1,4 +1,3 @@
-using JG_Lib.StringGuid;
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "JG_Lib/Scene Essentials/EntryPoint", fileName = "EntryPoint")]

@@ -1,4 +1,5 @@
 using UnityEngine;
+using JG_Lib.Utility;
 
 /// <summary>
 /// Raises onPSStopped with this particle system when it stops.

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using WellaNor.Utility;
+using JG_Lib;
 
 /// <summary>
 /// 3D version of the trigger group; its events carry Collider.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using WellaNor.Utility;
 
 /// <summary>
 /// Combines several trigger delegators into one area. A component counts as inside while any

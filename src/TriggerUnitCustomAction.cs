@@ -3,6 +3,7 @@ using UnityEngine;
 using JG_Lib.Characters;
 using JG_Lib;
 using JG_Lib.Utility;
+using WellaNor.Utility;
 
 public class TriggerUnitCustomAction : MonoBehaviour
 {

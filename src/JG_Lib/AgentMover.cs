@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.AI;
+using JG_Lib.Characters;
 
 using Vector3 = UnityEngine.Vector3;
 using Quaternion = UnityEngine.Quaternion;

@@ -148,7 +148,7 @@ namespace JG_Lib
         {
             InitializeCollector();
             var targetData = isRunning ? runningData : allData;
-            var tagsData = targetData[(int)JG_AnimatorStateDataType.Tags];
+            var tagsData = targetData[(int)JG_AnimatorStateDataType.Tag];
             return tagsData.GetFirstStateInfo() as JG_AnimatorTagBase;
         }
         public bool IsAnimatorTagRunning(params string[] tagsToFind)
@@ -164,7 +164,7 @@ namespace JG_Lib
         public bool IsAnimatorTagRunning(ref List<JG_AnimatorTagBase> successTags, bool returnsSucesses = false, params string[] tags)
         {
             InitializeCollector();
-            var tagsData = runningData[(int) JG_AnimatorStateDataType.Tags];
+            var tagsData = runningData[(int) JG_AnimatorStateDataType.Tag];
             if (returnsSucesses)
             {
                 successTags = tagsData.GetStatesInfos<JG_AnimatorTagBase>().FindAll(t=> t.HasTag(tags));

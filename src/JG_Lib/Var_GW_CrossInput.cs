@@ -1,4 +1,5 @@
 using UnityEngine;
+using JG_Lib.Utility;
 
 namespace JG_Lib
 {

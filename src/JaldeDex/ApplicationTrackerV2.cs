@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using TMPro;
 using DG.Tweening;
 
-using static JG_Lib.Utility.TransformExtender;
 
 namespace JaldeDex
 {

@@ -5,7 +5,6 @@ using UnityEngine;
 using static JG_Lib.Saving.SimpleSaver;
 using JG_Lib.Saving;
 using JG_Lib.Utility;
-using JG_Lib.Notifications;
 
 namespace JaldeDex
 {

@@ -25,7 +25,7 @@ namespace JaldeDex
         
         [SerializeField] List<string> directModeApps = new List<string>();
         [SerializeField] List<AudioSource> audioSource = new List<AudioSource>();
-        public WellaNor.Utility.Var_float volumeLevel;
+        public JG_Lib.Utility.Var_float volumeLevel;
 
         [Header("Debug")]
         [SerializeField] TextMeshProUGUI status;

@@ -1,4 +1,3 @@
-using DDebug;
 using Doozy.Engine;
 using Doozy.Engine.UI;
 using Doozy.Engine.Nody;

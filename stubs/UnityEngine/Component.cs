@@ -62,7 +62,7 @@ namespace UnityEngine
                 Engine.RefreshBehaviour(this);
             }
         }
-        public bool isActiveAndEnabled => m_enabledCalled;
+        public bool isActiveAndEnabled => this is MonoBehaviour ? m_enabledCalled : m_enabled && gameObject != null && gameObject.InLiveScene && gameObject.activeInHierarchy;
         internal void SetEnabledSilently(bool value) => m_enabled = value;
     }
 

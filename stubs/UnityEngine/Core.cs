@@ -133,3 +133,9 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
     }
 }
+
+namespace UnityEngine.Assertions
+{
+    /// <summary>Unity's assertion namespace; the project imports it without calling into it.</summary>
+    public static class Assert { }
+}

@@ -235,6 +235,9 @@ namespace UnityEngine
         /// <summary>Registers what a scene holds; SceneManager.LoadScene(name) runs it inside Build.</summary>
         public static void RegisterScene(string name, Action build) => SceneManager.Register(name, build);
 
+        /// <summary>The root objects kept by DontDestroyOnLoad.</summary>
+        public static GameObject[] DontDestroyOnLoadRoots() => new Scene(SceneManager.DontDestroyOnLoadScene).GetRootGameObjects();
+
         /// <summary>Loads a scene at once, as the player does with the first scene.</summary>
         public static Scene LoadScene(string name) => SceneManager.LoadNow(name, LoadSceneMode.Single);
 

@@ -88,6 +88,9 @@ namespace UnityEngine
                 }
             }
             if (to.IsEnum) return Enum.ToObject(to, value);
+            var op = to.GetMethods(BindingFlags.Public | BindingFlags.Static).Concat(value.GetType().GetMethods(BindingFlags.Public | BindingFlags.Static))
+                .FirstOrDefault(m => m.Name == "op_Implicit" && m.ReturnType == to && m.GetParameters()[0].ParameterType.IsInstanceOfType(value));
+            if (op != null) return op.Invoke(null, new[] { value });
             if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(to)) return System.Convert.ChangeType(value, to);
             return value;
         }

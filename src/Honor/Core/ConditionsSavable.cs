@@ -3,6 +3,7 @@ using JG_Lib.Saving;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using WellaNor.Interaction_System;
 
 namespace Honor.Core
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JG_Lib.Languages;
 
 namespace Honor.Saving
 {
@@ -29,7 +28,8 @@ namespace Honor.Saving
     public enum GFXTunerType
     {
         BestFPSQ,
-        BestVisualsQ
+        BestVisualsQ,
+        Normal
     }
 
     public enum ShadowsSettingType 

@@ -142,10 +142,10 @@ namespace Honor.Saving
                 case Setting.Quality: outVal = QualitySettings.names[QualitySettings.names.Length - 1]; break;
                 case Setting.Resolution: outVal = new SerializableResolution(Screen.currentResolution); break;
                 case Setting.GFXTuner: outVal = (int)GFXTunerType.Normal; break;
-                case Setting.Shadows: outVal = (int)ShadowsSettingType.On; break;
+                case Setting.Shadows: outVal = (int)ShadowsSettingType.UltraQ; break;
                 case Setting.FullScreenMode: outVal = (SerializableFullScreenMode)FullScreenMode.ExclusiveFullScreen; break;
                 case Setting.TextSpeed: outVal = 0.5f; break;
-                case Setting.SkipMode: outVal = (int)SpeakingProcessor.DialogueProcessSkipMode.OnlyRead; break;
+                case Setting.SkipMode: outVal = (int)SkipMode.OnlyRead; break;
                 case Setting.ShowHints: outVal = true; break;
                 case Setting.AutoplayDelay: outVal = 0.1f; break;
                 // -1 stands for the "Uncapped" option in S_TargetFrameRate.

@@ -1,5 +1,4 @@
 using Doozy.Engine;
-using DDebug;
 using UnityEngine;
 using UnityEngine.Events;
 using System;
@@ -9,6 +8,7 @@ using Doozy.Engine.UI;
 using System.Collections.Generic;
 using JG_Lib;
 using UnityEngine.Serialization;
+using JG_Lib.AI;
 
 namespace Honor.UI
 {

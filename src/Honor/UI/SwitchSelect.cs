@@ -85,7 +85,7 @@ namespace Honor.UI
             // value does not fire onUpdated listeners.
             canSendEvents = false;
             this.InvokeDelayed(5, () => canSendEvents = true);
-            localizer = JG_Lib.Utility.Singleton<Localizer>.instance;
+            localizer = Singleton<Localizer>.instance;
             // Localized texts are rebuilt on every language change; the listener is removed again
             // in OnDisable.
             localizer.OnLanguageChanged += SetLocalizedTexts;
@@ -209,7 +209,7 @@ namespace Honor.UI
                 var t = texts[i];
                 
                 if(localizeTexts)
-                    usableTexts[i] = JG_Lib.Utility.Singleton<Localizer>.instance.GetLocalizedText(t, textsAsset);
+                    usableTexts[i] = Singleton<Localizer>.instance.GetLocalizedText(t, textsAsset);
                 else                
                     usableTexts[i] = t;
             }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using JG_Lib.Utility;
+using WellaNor.Utility;
 
 
 namespace JG_Lib.AI

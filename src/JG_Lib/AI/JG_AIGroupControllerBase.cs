@@ -1,7 +1,6 @@
 using JG_Lib;
 using JG_Lib.AI;
 using JG_Lib.Characters;
-using JG_Lib.Extentions;
 using JG_Lib.Utility;
 using System;
 using System.Collections.Generic;

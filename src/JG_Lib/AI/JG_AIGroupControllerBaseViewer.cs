@@ -1,5 +1,4 @@
 using JG_Lib.AI;
-using JG_Lib.Other;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,3 @@
-using Cinemachine.Utility;
-using DG.Tweening.Plugins;
-using JG_Lib.AI.Old;
 using JG_Lib.Utility;
 using System;
 using System.Collections.Generic;

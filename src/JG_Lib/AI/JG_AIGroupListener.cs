@@ -1,4 +1,3 @@
-using JG_Lib.Extentions;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

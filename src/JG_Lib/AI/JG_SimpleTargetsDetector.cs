@@ -2,6 +2,7 @@ using JG_Lib.Utility;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using WellaNor.Utility;
 
 namespace JG_Lib.AI
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using JG_Lib.AI;
 using JG_Lib.Characters;
-using JG_Lib.Extentions;
 using System;
 
 namespace JG_Lib.AI

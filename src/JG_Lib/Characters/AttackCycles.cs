@@ -81,7 +81,7 @@ namespace JG_Lib.Characters
             }
 
             // Shuffled freshly on every call, so each call can give a new order.
-            if (getterType == AttackPatternGetterType.Random)
+            if (getterType == AttackPatternGetterType.Shuffled)
                 usableData = usableData.Shuffle();
 
             return new AttackCycleUsableData(cycleName, usableData);
@@ -182,7 +182,7 @@ namespace JG_Lib.Characters
 
 
             // Cycle order is shuffled here on top of any shuffle inside each cycle.
-            if (getterType == AttackPatternGetterType.Random)
+            if (getterType == AttackPatternGetterType.Shuffled)
                 retList = retList.Shuffle();
 
             return retList;

@@ -1,4 +1,3 @@
-using JG_Lib.Fsm;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using JG_Lib.Utility;
 using System.Collections.Generic;
-using JG_Lib.Fsm;
 using System;
 using UnityEngine.Events;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using JG_Lib.Fsm;
 using System.Collections.Generic;
 using System;
 

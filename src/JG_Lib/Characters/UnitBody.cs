@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JG_Lib.AI;
 using UnityEngine;
+using WellaNor.Characters;
 
 namespace JG_Lib.Characters
 {
@@ -970,7 +971,7 @@ namespace JG_Lib.Characters
             if(d!=null)
             return d.GetTarget.GetComponent<UnitBody>();
 
-            var cacher =  go.GetComponent<Utility.GOCacher>();
+            var cacher =  go.GetComponent<GOCacher>();
             if (cacher!=null) return cacher.target.GetComponent<UnitBody>();
 
             return null;

@@ -1,6 +1,7 @@
 using JG_Lib.Utility;
 using UnityEngine;
 using UnityEngine.Serialization;
+using WellaNor.Utility;
 
 namespace JG_Lib.Characters
 {

@@ -40,7 +40,7 @@ namespace JG_Lib.CrossPlatform {
         /// </summary>
         public void SaveToCloud() {
 
-            JG_Lib.Utility.Singleton<JG_SavingSystem>.instance.LoopThroughAllSlots((index, slotName, saver) => {
+            Singleton<JG_SavingSystem>.instance.LoopThroughAllSlots((index, slotName, saver) => {
 
                 ReadOperationResult result = saver.ReadDataFromFileAsOperation();
 

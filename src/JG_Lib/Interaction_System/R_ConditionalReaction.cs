@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Debug = UnityEngine.Debug;
 using UnityEngine;
+using WellaNor.Interaction_System;
 
 namespace JG_Lib.Interaction_System
 {

@@ -11,7 +11,7 @@ namespace JG_Lib.Saving
     /// the last written or read slot data in cachedSlotData, which other callers read through
     /// GetCurrSlotData(true).
     /// </summary>
-    public class JG_SavingSystem : JG_Lib.Utility.Singleton<JG_SavingSystem>
+    public class JG_SavingSystem : Singleton<JG_SavingSystem>
     {
         /// <summary>
         /// How the saving system behaves while we are in editor

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using JG_Lib.Interaction_System;
+using WellaNor.Interaction_System;
 
 namespace JG_Lib.Saving
 {

@@ -116,7 +116,7 @@ namespace JG_Lib.Utility
                 {
                     if (playOn == PlayOn.OnTime)
                     {
-                        if (complexPlayPoint.playPointMode == ComplexPlayPoint.ComplexPlayPointMode.Normalized)
+                        if (complexPlayPoint.playPointMode == ComplexPlayPoint.ComplexPlayPointMode.Percentage)
                         {
                             // In Normalized mode two points match only when their difference is
                             // below Mathf.Epsilon, which in practice means identical values.

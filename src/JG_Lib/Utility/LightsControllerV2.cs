@@ -37,7 +37,7 @@ namespace JG_Lib.Utility
 		public void SetActivity(AdvancedActivity newActivity)
 		{
 			// Automatic leaves the light as it is.
-			if (newActivity == AdvancedActivity.Automatic)
+			if (newActivity == AdvancedActivity.None)
 				return;
 			SetActivity(newActivity == AdvancedActivity.On);
 		}

@@ -1,6 +1,4 @@
 using JG_Lib.Interaction_System;
-using JG_Lib.Inventory_System;
-using JG_Lib.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

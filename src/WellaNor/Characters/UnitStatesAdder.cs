@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using JG_Lib;
+using JG_Lib.Characters;
 
 namespace WellaNor.Characters
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using JG_Lib.Interaction_System;
 
 namespace WellaNor.Interaction_System
 {

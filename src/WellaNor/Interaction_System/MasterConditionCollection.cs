@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using JG_Lib.Interaction_System;
+using JG_Lib;
 
 namespace WellaNor.Interaction_System
 {

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using JG_Lib.Interaction_System;
+using JG_Lib;
 
 namespace WellaNor.Interaction_System
 {

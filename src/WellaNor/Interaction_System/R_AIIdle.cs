@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using WellaNor.Characters;
+using JG_Lib.Characters;
+using JG_Lib.Interaction_System;
 
 namespace WellaNor.Interaction_System
 {

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using WellaNor.Characters;
+using JG_Lib.Characters;
+using JG_Lib;
+using JG_Lib.Interaction_System;
 namespace WellaNor.Interaction_System
 {
 	public class R_AIMove : Reaction

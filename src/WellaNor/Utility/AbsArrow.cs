@@ -1,5 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
+using JG_Lib.Utility;
+using JG_Lib;
 
 namespace WellaNor.Utility
 {

@@ -1,5 +1,7 @@
 using UnityEngine;
 using UnityEngine.Serialization;
+using JG_Lib;
+using JG_Lib.Utility;
 
 namespace WellaNor.Utility
 {

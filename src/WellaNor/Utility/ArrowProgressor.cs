@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using WellaNor.ReactiveMessagings;
-using WellaNor.Extentions;
+using JG_Lib;
 
 
 

@@ -1,7 +1,7 @@
 using Cinemachine;
 using DG.Tweening;
-using GamePlayScripts;
 using UnityEngine;
+using JG_Lib;
 
 namespace WellaNor.Utility
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Cinemachine;
 using UnityEngine;
+using JG_Lib;
 
 namespace WellaNor.Utility
 {

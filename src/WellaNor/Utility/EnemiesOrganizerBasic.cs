@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using WellaNor.ReactiveMessagings;
-using WellaNor.Extentions;
 
 namespace WellaNor.Utility
 {

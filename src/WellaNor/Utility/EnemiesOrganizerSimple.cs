@@ -1,6 +1,4 @@
-using Alvefen.Utility;
 using UnityEngine;
-using WellaNor.ReactiveMessagings;
 
 namespace WellaNor.Utility
 {

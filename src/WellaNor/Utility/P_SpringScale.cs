@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
+using JG_Lib.Utility;
 namespace WellaNor.Utility
 {
     /// <summary>

@@ -1,6 +1,5 @@
-using Alvefen.Utility;
 using UnityEngine;
-using WellaNor.ReactiveMessagings;
+using JG_Lib;
 
 
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine;
+using JG_Lib.Utility;
 
 namespace WellaNor.Utility {
 public class TransperableToonHelper : MonoBehaviour

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using JG_Lib.Utility;
 
 namespace WellaNor.Utility
 {

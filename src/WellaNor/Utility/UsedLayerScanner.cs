@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using JG_Lib;
 
 namespace WellaNor.Utility
 {

@@ -193,9 +193,16 @@ namespace UnityEngine.UI
         }
     }
 
+    public class Scrollbar : Selectable
+    {
+        [SerializeField] float m_Value;
+        public float value { get => m_Value; set => m_Value = Mathf.Clamp01(value); }
+    }
+
     public class ScrollRect : UIBehaviour
     {
         public RectTransform content;
+        public Scrollbar verticalScrollbar, horizontalScrollbar;
         public bool horizontal = true, vertical = true;
         public float verticalNormalizedPosition { get; set; } = 1f;
         public float horizontalNormalizedPosition { get; set; }

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using AYellowpaper.SerializedCollections;
+using JG_Lib.Utility;
 namespace WellaNor.Utility.Events
 {
     [Serializable]
