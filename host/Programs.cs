@@ -9,6 +9,7 @@ namespace Host
     {
         public static readonly Dictionary<string, Action> All = new Dictionary<string, Action>
         {
+            ["game"] = GameProgram.Start,
         };
 
         /// <summary>Resets the engine, builds the program and runs its first frame.</summary>
