@@ -9,7 +9,7 @@ namespace JG_Lib.Utility
         [SerializeField] private ParameterType sampleParameter;
         public ParameterType SampleParameter => sampleParameter;
 
-        [SerializeField] List<GenericGameEventListener<ParameterType>> listeners = new List<GenericGameEventListener<ParameterType>>();
+        [SerializeField] List<JG_AbsGameEventListener<ParameterType>> listeners = new List<JG_AbsGameEventListener<ParameterType>>();
 
         /// <summary>
         /// Walks the list backwards so a listener that disconnects itself while being called does
@@ -19,14 +19,14 @@ namespace JG_Lib.Utility
         {
             for (int i = listeners.Count - 1; i >= 0; i--)
             {
-                listeners[i].OnGameEventRaised(parameter);
+                listeners[i].CallListener(parameter);
             }
         }
 
         /// <summary>
         /// Connecting the same listener twice is ignored; each appears at most once.
         /// </summary>
-        public void Connect(GenericGameEventListener<ParameterType> listener)
+        public void Connect(JG_AbsGameEventListener<ParameterType> listener)
         {
             if (listeners.Contains(listener))
             {
@@ -36,7 +36,7 @@ namespace JG_Lib.Utility
             listeners.Add(listener);
         }
 
-        public void DisConnect(GenericGameEventListener<ParameterType> listener)
+        public void DisConnect(JG_AbsGameEventListener<ParameterType> listener)
         {
             if (!listeners.Contains(listener)) return;
             listeners.Remove(listener);
