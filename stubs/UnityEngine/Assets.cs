@@ -74,6 +74,10 @@ namespace UnityEngine
             {
                 var hit = l.FirstOrDefault(o => o != null && type.IsInstanceOfType(o));
                 if (hit != null) return hit;
+                // A component type loads the component on a prefab registered under the path.
+                if (typeof(Component).IsAssignableFrom(type))
+                    foreach (var go in l.OfType<GameObject>())
+                        if (go != null && go.GetComponent(type) is Component c) return c;
             }
             foreach (var file in FilesFor(path))
             {

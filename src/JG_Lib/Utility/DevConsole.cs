@@ -185,9 +185,9 @@ namespace JG_Lib.Utility{
             }
         }
         /// <summary>
-        /// Input is lowercased and every space removed, e.g. "Debug_Add_ Enemy AI" becomes
-        /// "debug_add_enemyai". Branches are not exclusive, so every branch whose test matches
-        /// runs.
+        /// Commands are matched lowercased with every space removed, e.g. "Debug_Add_ Enemy AI"
+        /// matches debug_add_ and adds channel "EnemyAI". Branches are not exclusive, so every
+        /// branch whose test matches runs.
         /// </summary>
         private void OnCommandRecieved(string command){
             var cleanCommand = command.ToLower();
@@ -237,12 +237,12 @@ namespace JG_Lib.Utility{
             if(cleanCommand.StartsWith("debug_add_")){
                 // Replace removes every occurrence, not just the prefix: "debug_add_debug_add_x"
                 // adds channel "x", and a bare "debug_add_" adds an empty channel.
-                string c= cleanCommand.Replace("debug_add_","");
+                string c= command.Replace(" ","").Replace("debug_add_","",StringComparison.OrdinalIgnoreCase);
                 Singleton<JG_Debugger>.instance.AddChannel(c);
                 DevConsole.Write("Added Channel To Debugger "+c);
             }
             if(cleanCommand.StartsWith("debug_remove_")){
-                string c= cleanCommand.Replace("debug_remove_","");
+                string c= command.Replace(" ","").Replace("debug_remove_","",StringComparison.OrdinalIgnoreCase);
                 Singleton<JG_Debugger>.instance.RemoveChannel(c);
                 DevConsole.Write("Removed Channel From Debugger "+c);
             }
