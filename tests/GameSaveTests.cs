@@ -86,6 +86,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SlotsAreCreatedSwitchedAndDeletedUnderTheirNames()
+        {
+            Programs.Start("game");
+            var system = JG_SavingSystem.instance;
+            var deleted = new List<string>();
+            system.E_onDeleteSlot.Connect(deleted.Add);
+
+            system.CreateSlot(2, false);
+            Assert.True(system.DoesSaveExist(2));
+            Assert.Equal("Slot_2", system.GetCurrSlotName());
+            Assert.Contains("Crate.Transform", system.GetCurrSlotData(true).Keys);
+
+            system.DeleteActiveSlot();
+            Assert.Equal(new[] { "Slot_2" }, deleted);
+            Assert.False(system.DoesSaveExist(2));
+            Assert.Empty(Directory.GetFiles(DataPath, "Slot_2*"));
+
+            system.UpdateActiveSlotName(3);
+            Commands.Execute("key C");
+            Assert.Equal("Slot_3", system.GetCurrSlotName());
+            Assert.True(File.Exists(SlotFile("Slot_3")));
+            Assert.False(File.Exists(SlotFile("Slot_0")));
+
+            deleted.Clear();
+            system.DeleteAllSlots();
+            Assert.Equal(Enumerable.Range(0, 11).Select(i => "Slot_" + i), deleted);
+            Assert.Empty(Directory.GetFiles(DataPath, "Slot_*"));
+        }
+
+        [Fact]
         public void ObjectsSpawnedOrDestroyedStaySoInTheNextSession()
         {
             Programs.Start("game");

@@ -272,10 +272,7 @@ namespace JG_Lib.Saving
             {
                 GetSaver.DeleteFile(true);
                 cachedSlotData = new Dictionary<string, object>();
-                // The event carries activeSaveFileName, which can differ from
-                // saver.CompoundFileName after UpdateActiveSlotName or CreateSlot have changed the
-                // saver's name.
-                E_onDeleteSlot?.Raise(activeSaveFileName);
+                E_onDeleteSlot?.Raise(saver.CompoundFileName);
             }
         }
         //delete all data in all savers
@@ -325,7 +322,7 @@ namespace JG_Lib.Saving
         //for save system
         public virtual string GetCurrSlotName()
         {
-            return activeSaveFileName;
+            return saver.CompoundFileName;
         }
         #endregion
 
