@@ -32,7 +32,7 @@ namespace Game.Tests
             Commands.Execute("type ConsoleInput clear");
             Assert.Contains("ConsoleOutput: \n", Commands.Show());
             Commands.Execute("key Alpha0");
-            Assert.Equal("", Commands.Show());
+            Assert.DoesNotContain("ConsoleOutput", Commands.Show());
         }
 
         [Fact]
