@@ -7,7 +7,8 @@ using UnityEngine.Networking;
 
 public static class WebRequestsExtentions
 {
-    private const string chimpURLFormat = "https://{0}.api.mailchimp.com/3.0/lists/{1}/members";
+    // A setting: {0} is the data center taken from the API key, {1} the audience id.
+    public static string chimpURLFormat = "https://{0}.api.mailchimp.com/3.0/lists/{1}/members";
 
     /// <summary>
     /// The request coroutine runs on caller. If caller is disabled or destroyed before the reply,

@@ -229,11 +229,15 @@ namespace UnityEngine.Networking
 
         internal static void Forget(UnityWebRequest r) => s_pending.Remove(r);
 
+        /// <summary>A frame here takes no real time, while in Unity a call runs on during the frame:
+        /// each frame gives the calls on the way up to its own length of real time to finish.</summary>
         static void Poll()
         {
+            var until = DateTime.UtcNow + TimeSpan.FromSeconds(Time.unscaledDeltaTime);
             foreach (var r in s_pending.ToList())
             {
-                if (!r.m_Task.IsCompleted) continue;
+                var left = until - DateTime.UtcNow;
+                if (!r.m_Task.IsCompleted && (left <= TimeSpan.Zero || !r.m_Task.Wait(left))) continue;
                 s_pending.Remove(r);
                 r.Finish(r.m_Task.Result);
             }
