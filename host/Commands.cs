@@ -95,7 +95,7 @@ namespace Host
             return $"'{name}' is not an input field.";
         }
 
-        /// <summary>Every active, enabled component with a text: "name: text".</summary>
+        /// <summary>Every active, enabled component with a text: "name: text" (a slider: "name: value/max").</summary>
         public static string Show()
         {
             var sb = new StringBuilder();
@@ -106,6 +106,8 @@ namespace Host
                     var prop = c.GetType().GetProperty("text", BindingFlags.Public | BindingFlags.Instance);
                     if (prop?.PropertyType == typeof(string) && prop.CanRead)
                         sb.AppendLine($"{go.name}: {prop.GetValue(c)}");
+                    else if (c is UnityEngine.UI.Slider slider)
+                        sb.AppendLine($"{go.name}: {slider.value.ToString(CultureInfo.InvariantCulture)}/{slider.maxValue.ToString(CultureInfo.InvariantCulture)}");
                 }
             return sb.ToString().TrimEnd();
         }

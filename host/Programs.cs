@@ -10,6 +10,8 @@ namespace Host
         public static readonly Dictionary<string, Action> All = new Dictionary<string, Action>
         {
             ["game"] = GameProgram.Start,
+            ["newsletter"] = NewsletterProgram.Start,
+            ["asteroids"] = AsteroidsProgram.Start,
         };
 
         /// <summary>Resets the engine, builds the program and runs its first frame.</summary>
