@@ -14,8 +14,8 @@ public class HiddenFlagsFinder : MonoBehaviour
             if (t.hideFlags == HideFlags.None || t.name.Contains(value: "cm"))
                 continue;
 
-            t.hideFlags = HideFlags.None;
             Debug.LogWarning(message: t.hideFlags + " :: " + t.name);
+            t.hideFlags = HideFlags.None;
         }
     }
 }
