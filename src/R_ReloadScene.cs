@@ -11,6 +11,7 @@ public class R_ReloadScene : Reaction
     string hint = "this forcefully reloads the current scene, no fading,no saving nothing, just brute force reload";
     protected override IEnumerator Activate()
     {
+        isDone = true;
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
         yield break;
     }

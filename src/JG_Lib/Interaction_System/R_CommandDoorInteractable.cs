@@ -20,6 +20,7 @@ namespace JG_Lib.Interaction_System {
             foreach (DoorInteractable doorInteractable in doorInteractables) {
                 doorInteractable.UpdateInteractsWith(commandable);
             }
+            isDone = true;
             yield break;
         }
         protected  override void  SpecialInit() { }

@@ -6,8 +6,8 @@ namespace JG_Lib.Interaction_System
 
     public class R_ConditionalPlayInteractable : R_ConditionalReaction
     {
-        private Interactable successInteractable = null;
-        private Interactable failInteractable = null;
+        [SerializeField] private Interactable successInteractable = null;
+        [SerializeField] private Interactable failInteractable = null;
 
         protected override void Reset(){
             waitEndType = WaitEndType.TillDone;

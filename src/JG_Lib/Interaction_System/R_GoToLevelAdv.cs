@@ -51,6 +51,7 @@ namespace JG_Lib.Interaction_System
             {
                 yield return null;
             }
+            isDone = true;
         }
 
         protected override void SpecialInit()

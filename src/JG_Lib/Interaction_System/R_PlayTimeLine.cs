@@ -31,15 +31,15 @@ namespace JG_Lib.Interaction_System
         }
 
         protected  override IEnumerator Activate(){
-            if (command == Command.Stop) {
-                timeLine.Stop();
+            if (timeLine == null)
+            {
+                Debug.LogWarning("No timeline is supplied in reaction " + name, gameObject);
                 isDone = true;
                 yield break;
             }
 
-            if (timeLine == null)
-            {
-                Debug.LogWarning("No timeline is supplied in reaction " + name, gameObject);
+            if (command == Command.Stop) {
+                timeLine.Stop();
                 isDone = true;
                 yield break;
             }

@@ -20,6 +20,7 @@ namespace JG_Lib.Interaction_System
             foreach (Behaviour behaviour in behaviors) {
                 behaviour.enabled = setActivityTo;
             }
+            isDone = true;
         }
     }
 }

@@ -16,6 +16,7 @@ namespace JG_Lib.Interaction_System
         {
             // This is scaled time, so it is affected by timeScale like the fixed wait.
             yield return new WaitForSeconds(w.GetValue());
+            isDone = true;
         }
 
         protected override void SpecialInit()
