@@ -15,8 +15,6 @@ namespace JG_Lib.Interaction_System
         [Header("Read Only")]
         [SerializeField] DoorState currState = DoorState.Closed;
 
-        public DoorState CurrState => currState;
-
         public void AssignState(DoorState state)
         {
             currState = state;
