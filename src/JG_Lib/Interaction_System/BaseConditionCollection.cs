@@ -16,10 +16,10 @@ namespace JG_Lib.Interaction_System
 
         public abstract IConditionsSource getCondsSource { get; }
 
-        protected virtual void Reset()
-        {
-            testOperator = DecisionOperator.And;
-        }
+        /// <summary>
+        /// Editor defaults are the field initializers; subclasses add their own.
+        /// </summary>
+        protected virtual void Reset() { }
 
         public virtual bool IsCollectionSatisfied()
         {
