@@ -5,7 +5,7 @@ namespace JG_Lib
 {
     public class GOFlickerStatic : MonoBehaviour
     {
-        [SerializeField] private GOSwitcher goSwitcher;
+        [SerializeField] private GoSwitcherParticle goSwitcher;
         [SerializeField] private int flicksCount = 8;
         [SerializeField] private float timeBetweenFlicks = 0.08f;
         [SerializeField] private bool startFlickingOnEnable = true;

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace JG_Lib
 {
     /// <summary>
-    /// Pairs a particle system with a GOSwitcher. Playing switches the sound object and plays the
+    /// Pairs a particle system with a GoSwitcherParticle. Playing switches the sound object and plays the
     /// particles with their children.
     /// </summary>
     public class JG_FullEffect : MonoBehaviour
@@ -20,12 +20,12 @@ namespace JG_Lib
         public void PlayEffect() 
         {
             activity = true;
-            // Falls back to the first GOSwitcher in the children, inactive ones included, and
+            // Falls back to the first GoSwitcherParticle in the children, inactive ones included, and
             // keeps it for later calls.
             if (!sfx) 
             {
                 Debug.LogWarning("There Is No SFX For " + name + " :: Getting, First One", gameObject);
-                sfx = GetComponentInChildren<GOSwitcher>(true);
+                sfx = GetComponentInChildren<GoSwitcherParticle>(true);
             }
             if (sfx) 
             {
@@ -86,9 +86,9 @@ namespace JG_Lib
         void Reset() 
         {
             ps = GetComponentInChildren<ParticleSystem>();
-            sfx = GetComponentInChildren<GOSwitcher>();
+            sfx = GetComponentInChildren<GoSwitcherParticle>();
         }
-        [SerializeField] private GOSwitcher sfx;
+        [SerializeField] private GoSwitcherParticle sfx;
         [SerializeField] private ParticleSystem ps;
         [SerializeField] private bool autoPlay;
         [SerializeField] private bool playOnEnable;

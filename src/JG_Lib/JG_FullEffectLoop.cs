@@ -5,17 +5,17 @@ namespace JG_Lib
     public class JG_FullEffectLoop : MonoBehaviour
     {
         [SerializeField] private ParticleSystem ps;
-        [SerializeField] private GOSwitcher sfxStarter;
-        [SerializeField] private GOSwitcher sfxStopper;
+        [SerializeField] private GoSwitcherParticle sfxStarter;
+        [SerializeField] private GoSwitcherParticle sfxStopper;
         /// <summary>
-        /// Both fields get the same first GOSwitcher. Set them separately in the inspector when
+        /// Both fields get the same first GoSwitcherParticle. Set them separately in the inspector when
         /// starting and stopping should use different switchers.
         /// </summary>
         private void Reset()
         {
             ps = GetComponentInChildren<ParticleSystem>();
-            sfxStarter = GetComponentInChildren<GOSwitcher>();
-            sfxStopper = GetComponentInChildren<GOSwitcher>();
+            sfxStarter = GetComponentInChildren<GoSwitcherParticle>();
+            sfxStopper = GetComponentInChildren<GoSwitcherParticle>();
         }
         /// <summary>
         /// Plays now and calls Stop after dur.
