@@ -112,6 +112,8 @@ namespace JG_Lib.Utility
                     yield return StartCoroutine(ProcessUnit(spawnable));
                 }
             }
+
+            CompleteWave();
         }
         private void OnLastUnitActivated()
         {

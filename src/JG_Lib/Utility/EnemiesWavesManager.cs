@@ -77,11 +77,14 @@ namespace JG_Lib.Utility
 					continue;
 				}
 
-				// Blocks until the chosen wave clears its own isRunning flag.
-				while (w.isRunning)
+				w.ActivateWave();
+
+				// Blocks until the chosen wave clears its own isRunning flag, a frame at least.
+				do
 				{
 					yield return null;
 				}
+				while (w.isRunning);
 			}
 		}
 
