@@ -6,7 +6,8 @@ namespace Host
 {
     /// <summary>
     /// Builds one program's first scene, then runs frames and reads typed commands from standard
-    /// input, one a line (see Commands), until quit, the end of input or Application.Quit.
+    /// input, one a line (see Commands), until quit, the end of input or Application.Quit; then the
+    /// application closes (Engine.Shutdown: OnApplicationQuit, OnDisable, OnDestroy).
     /// </summary>
     public static class Program
     {
@@ -28,6 +29,7 @@ namespace Host
                 if (!string.IsNullOrEmpty(output)) Console.WriteLine(output);
             }
             if (Engine.QuitRequested) Console.WriteLine("The program quit.");
+            Engine.Shutdown();
             return 0;
         }
     }

@@ -10,6 +10,7 @@ namespace Host
         public static readonly Dictionary<string, Action> All = new Dictionary<string, Action>
         {
             ["game"] = GameProgram.Start,
+            ["jaldedex"] = JaldeDexProgram.Start,
         };
 
         /// <summary>Resets the engine, builds the program and runs its first frame.</summary>

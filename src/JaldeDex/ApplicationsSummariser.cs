@@ -96,15 +96,14 @@ namespace JaldeDex
 
 
         /// <summary>
-        /// For example "Date_12_05_2024" becomes "12/05/2024"; the prefix check ignores case but
-        /// Replace only strips the exact "Date_".
+        /// For example "date_12_5_2024" becomes "12/5/2024"; the prefix is stripped in any case.
         /// </summary>
         public static string MutateDataDayStringToUIForm(string totalStringInDataForm)
         {
             string result = totalStringInDataForm;
             if (result.ToLower().StartsWith("date_"))
             {
-                result = result.Replace("Date_", "");
+                result = result.Substring("date_".Length);
             }
             if (result.Contains("_"))
             {

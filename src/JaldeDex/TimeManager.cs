@@ -58,6 +58,7 @@ namespace JaldeDex
                 var oldState = m_timerState;
                 var newState = value;
                 m_timerState = value;
+                status.text = m_timerState.ToString();
 
                 E_OnChangedState?.Invoke(oldState, newState);
             }
