@@ -11,6 +11,7 @@ namespace Host
         {
             ["game"] = GameProgram.Start,
             ["jaldedex"] = JaldeDexProgram.Start,
+            ["timer"] = TimerProgram.Start,
         };
 
         /// <summary>Resets the engine, builds the program and runs its first frame.</summary>

@@ -35,5 +35,13 @@ namespace Host
         public static Toggle Toggle(string name, Transform parent) => Add<Toggle>(name, parent);
 
         public static TMP_InputField Input(string name, Transform parent) => Add<TMP_InputField>(name, parent);
+
+        /// <summary>A row prefab with its toggle on the row itself: "click &lt;row name&gt;" toggles it.</summary>
+        public static T Row<T>(string name, out Toggle toggle) where T : Component
+        {
+            var row = Engine.CreatePrefab(name);
+            toggle = row.AddComponent<Toggle>();
+            return row.AddComponent<T>();
+        }
     }
 }

@@ -36,7 +36,11 @@ namespace Game.Tests
 
         protected static void Do(params string[] commands)
         {
-            foreach (var c in commands) Assert.Null(Commands.Execute(c));
+            foreach (var c in commands)
+            {
+                var output = Commands.Execute(c);
+                Assert.True(output == null, c + ": " + output);
+            }
         }
 
         protected static string Text(string name) => GameObject.Find(name).GetComponent<TMP_Text>().text;

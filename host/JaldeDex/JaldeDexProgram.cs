@@ -152,14 +152,6 @@ namespace Host
             Engine.SetField(display, "specialOneToClose", cogView);
         }
 
-        /// <summary>A row prefab with its toggle on the row itself: "click &lt;row name&gt;" toggles it.</summary>
-        static T Row<T>(string name, out Toggle toggle) where T : Component
-        {
-            var row = Engine.CreatePrefab(name);
-            toggle = row.AddComponent<Toggle>();
-            return row.AddComponent<T>();
-        }
-
         /// <summary>A settings row: the toggle marks the app usable.</summary>
         static GameObject AppRow()
         {

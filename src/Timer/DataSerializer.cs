@@ -9,12 +9,13 @@ namespace Timer
 
         public void SaveApplicationData(string data, bool value)
         {
+            applicationData[data] = value;
             string serializedData = "";
             foreach (KeyValuePair<string, bool> entry in applicationData)
             {
                 serializedData += entry.Key + ":" + entry.Value.ToString() + ";";
             }
-            PlayerPrefs.SetString("ApplicationData", data);
+            PlayerPrefs.SetString("ApplicationData", serializedData);
             PlayerPrefs.Save();
         }
 

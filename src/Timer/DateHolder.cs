@@ -18,6 +18,8 @@ namespace Timer {
             // Needs an active object tagged HistoryMenu that has a HistoryMenu component.
             // Otherwise this call throws.
             historyMenu = GameObject.FindGameObjectWithTag("HistoryMenu").GetComponent<HistoryMenu>();
+            // The row is enabled again each time the day list comes back, so the listener is added once.
+            dayButton.onClick.RemoveListener(ButtonPressed);
             dayButton.onClick.AddListener(ButtonPressed);
             
                 

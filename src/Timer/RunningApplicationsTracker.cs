@@ -54,6 +54,7 @@ namespace Timer
         private float thirtySeconds = 30f;
 
         private const string InputColdownKey = "InputColdown";
+        private const string DuringTheDayProgressKey = "DuringTheDayProgress";
         void Start()
         {
             runningApplications.Clear();
@@ -88,14 +89,21 @@ namespace Timer
                     break;
                 case TimerStatus.Started:
                     // In Started, the timers are stopped when the foreground app is unchecked or
-                    // not in the list. Timers are started only from the Paused and Stopped
-                    // branches through TrackCurrentAppTime, and that happens only when the status
-                    // is Started there.
+                    // not in the list, and run while it is ticked.
                     if (!CheckBoolInTheList())
                     {
                         stopwatch.Stop();
                         PauseAppTimer(CurrentlyActiveApplication);
                         timerStatusText.GetComponentInChildren<Image>().color = Color.red;
+                    }
+                    else
+                    {
+                        stopwatch.Start();
+                        TrackCurrentAppTime();
+                        hrs = stopwatch.Elapsed.Hours;
+                        min = stopwatch.Elapsed.Minutes;
+                        sec = stopwatch.Elapsed.Seconds;
+                        timerText.text = hrs.ToString() + " : " + min.ToString() + " : " + sec.ToString();
                     }
                     break;
                 case TimerStatus.Stoppped:
@@ -224,7 +232,7 @@ namespace Timer
 
                 GameObject uiElement = Instantiate(applicationPrefab, applicationListParent);
                 uiElement.name = appName;
-                uiElement.GetComponentInChildren<TextMeshProUGUI>().text = appName;
+                uiElement.GetComponentInChildren<TextMeshProUGUI>(true).text = appName;
                 instantiatedApplications.Add(uiElement);
             }
 
@@ -481,11 +489,28 @@ namespace Timer
                 idlingTreshold = 10;
             }
         }
+        /// <summary>
+        /// Writes the daily records, with their times brought up to date, to PlayerPrefs.
+        /// </summary>
         public void SaveDuringTheDayProgress()
         {
+            foreach (SaverScriptableObject.SavedData pair in scriptableSaves.applications)
+            {
+                pair.UpdateAppString();
+            }
+            PlayerPrefs.SetString(DuringTheDayProgressKey, JsonUtility.ToJson(scriptableSaves));
+            PlayerPrefs.Save();
         }
+        /// <summary>
+        /// Reads the daily records back and rebuilds their stopwatches from the saved times.
+        /// </summary>
         public void LoadDuringTheDayProgress()
         {
+            if (PlayerPrefs.HasKey(DuringTheDayProgressKey))
+            {
+                JsonUtility.FromJsonOverwrite(PlayerPrefs.GetString(DuringTheDayProgressKey), scriptableSaves);
+                InitializeSavedApplications();
+            }
         }
         public void ShowDuringTheDayProgress()
         {
