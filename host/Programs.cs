@@ -12,6 +12,8 @@ namespace Host
             ["game"] = GameProgram.Start,
             ["newsletter"] = NewsletterProgram.Start,
             ["asteroids"] = AsteroidsProgram.Start,
+            ["jaldedex"] = JaldeDexProgram.Start,
+            ["timer"] = TimerProgram.Start,
         };
 
         /// <summary>Resets the engine, builds the program and runs its first frame.</summary>
