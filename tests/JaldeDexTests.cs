@@ -142,6 +142,11 @@ namespace Game.Tests
             Programs.Start("jaldedex");
             Do("wait 1");
             Assert.Equal("0x100F0000", DesktopValue("style"));
+            Assert.Equal("160", DesktopValue("height"));
+            Do("click SettingsButton");
+            Do("wait 0.2");
+            Assert.Equal("320", DesktopValue("height"));
+            Do("click HideSettingsButton");
 
             Do("click MinimizeButton");
             Assert.Equal("minimized", DesktopValue("shown"));

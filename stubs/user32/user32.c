@@ -147,9 +147,13 @@ BOOL GetLastInputInfo(LASTINPUTINFO *plii)
     return 1;
 }
 
+/* .NET on Linux reports no main-window handle (Process.MainWindowHandle is 0), so the calls that
+   place the program's window take a null handle as the program's own window. */
+#define OWN(h) ((h) == NULL ? OWN_WINDOW : (h))
+
 BOOL GetWindowRect(HWND hWnd, RECT *rect)
 {
-    if (hWnd != OWN_WINDOW || !rect) return 0;
+    if (OWN(hWnd) != OWN_WINDOW || !rect) return 0;
     State s;
     read_state(&s);
     rect->left = s.x;
@@ -161,7 +165,7 @@ BOOL GetWindowRect(HWND hWnd, RECT *rect)
 
 BOOL MoveWindow(HWND hWnd, int x, int y, int width, int height, BOOL repaint)
 {
-    if (hWnd != OWN_WINDOW) return 0;
+    if (OWN(hWnd) != OWN_WINDOW) return 0;
     State s;
     read_state(&s);
     s.x = x;
@@ -178,7 +182,7 @@ BOOL MoveWindow(HWND hWnd, int x, int y, int width, int height, BOOL repaint)
 
 BOOL SetWindowPos(HWND hWnd, HWND insertAfter, int x, int y, int cx, int cy, uint32_t flags)
 {
-    if (hWnd != OWN_WINDOW) return 0;
+    if (OWN(hWnd) != OWN_WINDOW) return 0;
     State s;
     read_state(&s);
     if (!(flags & SWP_NOMOVE)) { s.x = x; s.y = y; }
