@@ -5,10 +5,7 @@ using JG_Lib.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Derives from SceneSavable, unlike the other settings, which derive from SettingSavable.
-/// </summary>
-public class S_GameDifficulty : SceneSavable
+public class S_GameDifficulty : SettingSavable
 {
     [SerializeField] private Var_int gameDifficulty;
     [SerializeField] bool autoSaveImmediately = true;
@@ -18,6 +15,7 @@ public class S_GameDifficulty : SceneSavable
     protected override void Reset()
     {
         base.Reset();
+        setting = Setting.Difficulty;
     }
     protected override void Awake()
     {

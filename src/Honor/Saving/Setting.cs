@@ -28,8 +28,7 @@ namespace Honor.Saving
     public enum GFXTunerType
     {
         BestFPSQ,
-        BestVisualsQ,
-        Normal
+        BestVisualsQ
     }
 
     public enum ShadowsSettingType 

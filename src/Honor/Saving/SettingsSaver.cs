@@ -141,9 +141,9 @@ namespace Honor.Saving
                 // The last quality level in the project's list is used as the default.
                 case Setting.Quality: outVal = QualitySettings.names[QualitySettings.names.Length - 1]; break;
                 case Setting.Resolution: outVal = new SerializableResolution(Screen.currentResolution); break;
-                case Setting.GFXTuner: outVal = (int)GFXTunerType.Normal; break;
+                case Setting.GFXTuner: outVal = (int)GFXTunerType.BestVisualsQ; break;
                 case Setting.Shadows: outVal = (int)ShadowsSettingType.UltraQ; break;
-                case Setting.FullScreenMode: outVal = (SerializableFullScreenMode)FullScreenMode.ExclusiveFullScreen; break;
+                case Setting.FullScreenMode: outVal = new SerializableFullScreenMode() { key = "FullScreen", mode = FullScreenMode.ExclusiveFullScreen }; break;
                 case Setting.TextSpeed: outVal = 0.5f; break;
                 case Setting.SkipMode: outVal = (int)SkipMode.OnlyRead; break;
                 case Setting.ShowHints: outVal = true; break;
