@@ -74,9 +74,9 @@ namespace Host
             var go = Find(name);
             if (go == null) return $"No active object named '{name}'.";
             var data = new PointerEventData(EventSystem.current) { pointerPress = go };
-            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
-            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
-            if (!ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler)) return $"'{name}' takes no clicks.";
+            var down = ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+            var up = ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
+            if (!ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler) && !down && !up) return $"'{name}' takes no clicks.";
             return null;
         }
 

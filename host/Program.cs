@@ -6,7 +6,7 @@ namespace Host
 {
     /// <summary>
     /// Builds one program's first scene, then runs frames and reads typed commands from standard
-    /// input, one a line (see Commands), until quit, the end of input or Application.Quit.
+    /// input, one a line (see Commands), until quit, the end of input or Application.Quit; then the program closes (Engine.Quit).
     /// </summary>
     public static class Program
     {
@@ -28,6 +28,7 @@ namespace Host
                 if (!string.IsNullOrEmpty(output)) Console.WriteLine(output);
             }
             if (Engine.QuitRequested) Console.WriteLine("The program quit.");
+            Engine.Quit();
             return 0;
         }
     }

@@ -225,6 +225,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The player closes, as Unity's does on quit: OnApplicationQuit, then every scene
+        /// object's OnDisable and OnDestroy.</summary>
+        public static void Quit()
+        {
+            foreach (var b in Sorted(s_behaviours)) if (b.m_awoken && b.gameObject.activeInHierarchy) Messages.Call(b, "OnApplicationQuit");
+            foreach (var go in GameObject.SceneObjects().Where(g => g.transform.parent == null)) if (go) DestroyNow(go);
+        }
+
         // ---------------- assets and scenes ----------------
         /// <summary>A prefab asset: lives outside every scene and gets no messages; Instantiate clones it.</summary>
         public static GameObject CreatePrefab(string name) => new GameObject(name, true);
