@@ -45,6 +45,11 @@ public class SimpleLightTweener : MonoBehaviour
 
     private Tween t;
 
+    /// <summary>
+    /// The longer of the two fades: how long a caller waits to be sure either one has ended.
+    /// </summary>
+    public float Dur => Mathf.Max(fadeInDur, fadeOutDur);
+
     private void Reset()
     {
         l = GetComponent<Light>();

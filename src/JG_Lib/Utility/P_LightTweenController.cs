@@ -29,23 +29,23 @@ namespace JG_Lib.Utility
 			}
 		}
 
-		[SerializeField] List<P_LightTween> tweeners = null;
+		[SerializeField] List<SimpleLightTweener> tweeners = null;
 
 		void Reset()
 		{
 			// The editor calls this when the component is added or reset, collecting child tweens
 			// in hierarchy order.
-			tweeners = GetComponentsInChildren<P_LightTween>().ToList();
+			tweeners = GetComponentsInChildren<SimpleLightTweener>().ToList();
 		}
 
 		public void TurnOnInst ()
 		{
-			tweeners.ForEach(t => t.TurnOnInst());
+			tweeners.ForEach(t => t.InstFadeIn());
 		}
 
 		public void TurnOffInst ()
 		{
-			tweeners.ForEach(t => t.TurnOffInst());
+			tweeners.ForEach(t => t.InstFadeOut());
 		}
 
 		public void TurnOn ()
@@ -54,7 +54,7 @@ namespace JG_Lib.Utility
 			foreach (var tween in tweeners)
 			{
 				if (tween == null) continue;
-				tween.TurnOn();
+				tween.FadeIn();
 			}
 		}
 
@@ -63,7 +63,7 @@ namespace JG_Lib.Utility
 			foreach (var tween in tweeners)
 			{
 				if (tween == null) continue;
-				tween.TurnOff();
+				tween.FadeOut();
 			}
 		}
 	}
