@@ -70,10 +70,10 @@ namespace JG_Lib.Utility {
 		public float TurnOn(float dur) {
 			List<float> times = new List<float>();
 			foreach(MatFloatController c in controllers) {
-				// cDur is read before dur is applied, so the maximum reflects each controller's
-				// previous duration.
-				float cDur = c.Dur;
+				// cDur is read after dur is applied, so the maximum is the length of the fades
+				// just started.
 				c.TurnOn(dur);
+				float cDur = c.Dur;
 				times.Add(cDur);
 			}
 			return times.Max();
@@ -82,8 +82,8 @@ namespace JG_Lib.Utility {
 		public float TurnOff(float dur) {
 			List<float> times = new List<float>();
 			foreach(MatFloatController c in controllers) {
-				float cDur = c.Dur;
 				c.TurnOff(dur);
+				float cDur = c.Dur;
 				times.Add(cDur);
 			}
 			return times.Max();

@@ -29,7 +29,7 @@ namespace JG_Lib.Utility {
 			if(!rend) {
 				return;
 			}
-			currScale = rend.sharedMaterials[matIndex].GetTextureScale(texProp);
+			currScale = rend.sharedMaterials[matIndex].GetTextureOffset(texProp);
 		}
 
 		/// <summary>
@@ -40,7 +40,7 @@ namespace JG_Lib.Utility {
 				enabled = false;
 				return;
 			}
-			currScale = rend.sharedMaterials[matIndex].GetTextureScale(texProp);
+			currScale = rend.sharedMaterials[matIndex].GetTextureOffset(texProp);
 		}
 
 		private void Update() {

@@ -10,9 +10,10 @@ namespace JG_Lib.Utility
         [SerializeField] string posMatchingTag = "";
         [SerializeField] float turnSpeed = 220;
 
-        void Start()
+        void Awake()
         {
-            // An assigned rotSource wins, and the tag is searched only once at Start.
+            // An assigned rotSource wins, and the tag is searched only once, at Awake, so OnEnable
+            // below already has the source.
             if (rotSource) return;
             if (string.IsNullOrEmpty(posMatchingTag) || posMatchingTag == "Untagged") return;
             rotSource = GameObject.FindGameObjectWithTag(posMatchingTag).transform; //finding tags is slow, so once after game starts;

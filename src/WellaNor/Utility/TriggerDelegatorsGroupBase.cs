@@ -27,11 +27,14 @@ namespace WellaNor.Utility
             }
             
             // Runs after the fill above, so when both apply, each child is offered to the list
-            // twice; AddList decides what happens to duplicates.
+            // twice; AddList decides what happens to duplicates. The getter hands out a copy, so
+            // the grown list is set back.
             if (this.autoDetectChildren)
             {
                 var lis = this.GetComponentsInChildren<T>().ToList().Cast<TriggerDelegatorBase>().ToList();
-                this.delegators.AddList(lis);
+                var all = this.delegators;
+                all.AddList(lis);
+                this.delegators = all;
             }
         }
 

@@ -11,7 +11,9 @@ namespace UnityEngine
 {
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; } = 1f;
+        float m_Alpha = 1f;
+        /// <summary>Kept between 0 and 1, as in Unity.</summary>
+        public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
