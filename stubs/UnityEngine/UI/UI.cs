@@ -11,9 +11,9 @@ namespace UnityEngine
 {
     public sealed class CanvasGroup : Behaviour
     {
-        float m_alpha = 1f;
-        /// <summary>Kept between 0 and 1, as Unity does.</summary>
-        public float alpha { get => m_alpha; set => m_alpha = Mathf.Clamp01(value); }
+        float m_Alpha = 1f;
+        /// <summary>Kept between 0 and 1, as in Unity.</summary>
+        public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
