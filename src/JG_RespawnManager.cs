@@ -99,7 +99,7 @@ public class JG_RespawnManager : Singleton<JG_RespawnManager>
         int objIndex = respawnersData.FindIndex((r) => r.respawnerType == t);
         if (objIndex == -1)
         {
-            respawnersData.Add(new JG_SerializableRespawnerObjData());
+            respawnersData.Add(new JG_SerializableRespawnerObjData { respawnerType = t });
             objIndex = respawnersData.Count - 1;
         }
         respawnersData[objIndex].UpdateRespawnerObjData(respawnerKey, loadPoint, charaOnPoint);
@@ -111,8 +111,7 @@ public class JG_RespawnManager : Singleton<JG_RespawnManager>
     /// </summary>
     public void RequestRespawnBy(JG_RespawnerObjType respawnMethod, bool fallBackToContinue)
     {
-        // This only ever writes true when the flag is already true, so it never raises the flag by
-        // itself.
+        // Tests the asset (Unity's null check), not its value, so an assigned flag is raised here.
         if (areWeRespawning)
         {
             areWeRespawning.Value = true;

@@ -270,6 +270,7 @@ public class LevelsManagerAdv : Singleton<LevelsManagerAdv>
 
             yield return 0;
         }
+        enteringLevelCoro = null;//the move is over; reset before the events, so a load that a listener starts keeps its own
 
         //if game levels group is different, call its events, or if we started directly from gameLevel, call its events
         if (leftLevelData.AreLevelsDifferent())
