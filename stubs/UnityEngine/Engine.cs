@@ -79,11 +79,11 @@ namespace UnityEngine
         {
             while (true)
             {
-                var pending = Sorted(s_behaviours.Where(b => b.m_enabledCalled && !b.m_started));
+                var pending = Sorted(s_behaviours.Where(b => b.m_enabledCalled && !b.m_started && !DyingThisFrame(b)));
                 if (pending.Count == 0) return;
                 foreach (var b in pending)
                 {
-                    if (!b.m_enabledCalled || b.m_started || b.m_destroyed) continue;
+                    if (!b.m_enabledCalled || b.m_started || b.m_destroyed || DyingThisFrame(b)) continue;
                     b.m_started = true;
                     if (Messages.Call(b, "Start") is IEnumerator e && b.gameObject.activeInHierarchy) b.StartCoroutine(e);
                 }
@@ -162,6 +162,14 @@ namespace UnityEngine
 
         // ---------------- destroy ----------------
         internal static void ScheduleDestroy(Object obj, float t) => s_pendingDestroy.Add((obj, Time.timeAsDouble + Math.Max(0, t)));
+
+        /// <summary>Destroyed at the end of this frame: such a behaviour gets no Start, as in Unity.</summary>
+        static bool DyingThisFrame(MonoBehaviour b)
+        {
+            foreach (var p in s_pendingDestroy)
+                if (p.at <= Time.timeAsDouble + 1e-6 && (p.obj == b || p.obj is GameObject g && b.transform.IsChildOf(g.transform))) return true;
+            return false;
+        }
 
         static void ProcessDestroys()
         {
