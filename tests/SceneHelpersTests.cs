@@ -1,5 +1,6 @@
 using Cinemachine;
 using Cinemachine.PostFX;
+using JG_Lib.Interaction_System;
 using JG_Lib.Utility;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
@@ -11,14 +12,14 @@ namespace Game.Tests
     /// <summary>The scene helpers (issue 18), built as a scene holds them: fields set before Awake.</summary>
     public class SceneHelpersTests : EngineTest
     {
-        static T Add<T>(GameObject go, params (string name, object value)[] fields) where T : Component
+        internal static T Add<T>(GameObject go, params (string name, object value)[] fields) where T : Component
         {
             var c = go.AddComponent<T>();
             foreach (var f in fields) Engine.SetField(c, f.name, f.value);
             return c;
         }
 
-        static GameObject Go(string name, Vector3 pos = default, Transform parent = null)
+        internal static GameObject Go(string name, Vector3 pos = default, Transform parent = null)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent);
@@ -29,7 +30,7 @@ namespace Game.Tests
         [Fact]
         public void PlayableStepsRunInOrderOnceOrInALoop()
         {
-            GameObject lamp = null, mover = null, spot;
+            GameObject lamp = null, mover = null, spot, door = null;
             UnitEventsCollection once = null, loop = null;
             int calls = 0;
             Engine.Build(() =>
@@ -38,11 +39,16 @@ namespace Game.Tests
                 lamp.SetActive(false);
                 mover = Go("Mover");
                 spot = Go("Spot", new Vector3(4, 0, 0));
+                door = Go("Door");
+                Add<R_Wait>(door, ("waitTime", 0.5f));
+                Add<Interactable>(door, ("reactionCollection", Add<ReactionCollection>(door)));
                 var seq = Go("Sequence");
                 once = Add<UnitEventsCollection>(seq);
                 Add<P_SetObjsActivity>(seq, ("objs", new[] { lamp }), ("activity", true));
                 Add<P_Wait>(seq, ("duration", 0.5f));
                 Add<P_SetPosition>(seq, ("transformToSet", mover.transform), ("setLocal", false), ("targetPos", spot.transform));
+                Add<P_PlayInteractable>(seq, ("interactable", door.GetComponent<Interactable>()), ("wait", true));
+                Add<P_SetObjsActivity>(seq, ("objs", new[] { lamp }));
 
                 var pulse = Go("Pulse");
                 loop = Add<UnitEventsCollection>(pulse);
@@ -59,6 +65,11 @@ namespace Game.Tests
             Assert.Equal(Vector3.zero, mover.transform.position);
             Engine.Run(0.5f);
             Assert.Equal(new Vector3(4, 0, 0), mover.transform.position);
+            Assert.Equal(1, door.GetComponent<Interactable>().CurrInteractionsCount);
+            Assert.True(lamp.activeSelf);
+            Engine.Run(0.5f);
+            Assert.False(lamp.activeSelf);
+            Object.DestroyImmediate(door);
 
             loop.StartLoop();
             Engine.Run(1.1f);
@@ -194,11 +205,17 @@ namespace Game.Tests
             MatColorController tint = null;
             FadeHolder ghost = null;
             Material ghostMat = null;
+            ReactionCollection outro = null;
             Engine.Build(() =>
             {
                 var ui = Go("Overlay");
                 overlay = Add<CanvasGroup>(ui);
                 fader = Add<CutSceneFaderAlpha>(ui, ("canvasGroup", overlay), ("startMode", CutSceneFader.FaderMode.Showing), ("fadeDur", 0.33f));
+                // Starts the fade out and goes on at once, then waits for the fade to end.
+                var outroGo = Go("Outro");
+                outro = Add<ReactionCollection>(outroGo);
+                Add<R_ControlCutsceneFader>(outroGo, ("fader", fader), ("faderMode", CutSceneFader.FaderMode.Hiding), ("waitEndType", Reaction.WaitEndType.None));
+                Add<R_WaitForCutsceneFader>(outroGo, ("fader", fader));
 
                 var lampGo = Go("Lamp");
                 lamp = Add<Light>(lampGo, ("m_Intensity", 2f));
@@ -239,11 +256,14 @@ namespace Game.Tests
             Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.Off, crate.shadowCastingMode);
             Assert.Equal(-150, sprite.sortingOrder);
 
-            fader.SetModeTo(CutSceneFader.FaderMode.Hiding);
+            bool faded = false;
+            outro.PlayCollection(() => faded = true);
             lights.TurnOff();
             sprite.transform.parent.position = new Vector3(0, -2, 0);
-            Engine.Run(0.6f);
-            Assert.Equal((0f, true), (overlay.alpha, fader.IsHidden));
+            Engine.Run(0.2f);
+            Assert.Equal((true, false), (overlay.alpha < 1, faded));
+            Engine.Run(0.4f);
+            Assert.Equal((0f, true, true), (overlay.alpha, fader.IsHidden, faded));
             Assert.Equal(0f, lamp.intensity);
             Assert.Equal(200, sprite.sortingOrder);
         }
@@ -251,13 +271,20 @@ namespace Game.Tests
         [Fact]
         public void MotionHelpersBobSpinFanOutAndFollow()
         {
-            GameObject buoy = null, wheel = null, top = null, fan = null, player = null, drone = null, shadow = null;
+            GameObject buoy = null, jelly = null, wheel = null, top = null, fan = null, player = null, drone = null, shadow = null;
             SpinnersController spinners = null;
             ArcArrangementStepper stepper = null;
+            ReactionCollection calm = null;
             Engine.Build(() =>
             {
                 buoy = Go("Buoy", new Vector3(0, 1, 0));
-                Add<SpringPosition>(buoy, ("target", buoy.transform), ("dur", new MinMaxRange(0, 1, 0.5f, 0.5f)), ("ease", DG.Tweening.Ease.Linear));
+                var bob = Add<SpringPosition>(buoy, ("target", buoy.transform), ("dur", new MinMaxRange(0, 1, 0.5f, 0.5f)), ("ease", DG.Tweening.Ease.Linear));
+                jelly = Go("Jelly");
+                var wobble = Add<SpringScale>(jelly, ("target", jelly.transform));
+                var calmGo = Go("Calm");
+                calm = Add<ReactionCollection>(calmGo);
+                Add<R_SetSpringsActivity>(calmGo, ("positionSprings", new System.Collections.Generic.List<SpringPosition> { bob }),
+                    ("scaleSprings", new System.Collections.Generic.List<SpringScale> { wobble }));
 
                 var rides = Go("Rides");
                 wheel = Go("Wheel", default, rides.transform);
@@ -302,8 +329,13 @@ namespace Game.Tests
             Assert.True(turned.Item1 > 80 && turned.Item2 > 9);
             spinners.SetActivity(false);
             stepper.ResetStep();
+            calm.PlayCollection();
+            Engine.Step(1 / 60f);
+            var rest = (buoy.transform.position, jelly.transform.localScale);
+            Assert.NotEqual(Vector3.one, rest.localScale);
             Engine.Run(0.5f);
             Assert.Equal(turned, (wheel.transform.eulerAngles.y, top.transform.eulerAngles.y));
+            Assert.Equal(rest, (buoy.transform.position, jelly.transform.localScale));
             Assert.Equal(new Vector3(0, 0, 1), fan.transform.GetChild(1).localPosition);
         }
 
