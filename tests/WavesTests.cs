@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Honor.Characters;
+using JG_Lib.Interaction_System;
 using JG_Lib.Utility;
+using JG_Lib.Utility.Wave;
 using UnityEngine;
 using WellaNor.Utility;
 using Xunit;
@@ -113,6 +115,60 @@ namespace Game.Tests
             Engine.Run(0.5f);
             Assert.True(called);
             Assert.Equal((3, 3), (activated, done));
+        }
+
+        static RandomizableGO Entry(GameObject go, int weigth)
+        {
+            var e = new RandomizableGO();
+            Engine.SetField(e, "go", go);
+            Engine.SetField(e, "weigth", weigth);
+            return e;
+        }
+
+        [Fact]
+        public void TheSpawnerReactionEnablesCallsAndSpawnsInTurnAsItsChainRuns()
+        {
+            var grunt = Engine.CreatePrefab("Grunt");
+            var never = Engine.CreatePrefab("Never");
+            GameObject guard = null, archer = null, gate = null;
+            ReactionCollection chain = null;
+            Engine.Build(() =>
+            {
+                var spawner = new GameObject("Spawner").AddComponent<EnemySpawner>();
+                Engine.SetField(spawner, "spawnEffect", SpawnEffect());
+                guard = Point("Guard", 2);
+                guard.SetActive(false);
+                archer = Point("Archer", 4);
+                archer.AddComponent<WaveListener>();
+                gate = Point("Gate", 6);
+                var ambush = new GameObject("Ambush");
+                chain = ambush.AddComponent<ReactionCollection>();
+                foreach (var (mode, point) in new[] { (WaveType.Enabler, guard), (WaveType.FuncCall, archer), (WaveType.Spawner, gate) })
+                {
+                    var r = ambush.AddComponent<R_ControlEnemySpawner>();
+                    Engine.SetField(r, "spawner", spawner);
+                    Engine.SetField(r, "spawnCommand", mode);
+                    Engine.SetField(r, "activationPoints", new List<RandomizableGO> { Entry(point, 1) });
+                    Engine.SetField(r, "func", "AssignAsFinished");
+                    Engine.SetField(r, "setParent", true);
+                    Engine.SetField(r, "rndPrefabs", new List<RandomizableGO> { Entry(never, 0), Entry(grunt, 1) });
+                }
+            });
+            Engine.Step(1 / 60f);
+            bool called = false, done = false;
+            archer.GetComponent<WaveListener>().E_OnAssignAsFinished += go => called = true;
+            chain.PlayCollection(() => done = true);
+
+            Engine.Run(0.5f);
+            Assert.True(guard.activeSelf);
+            Assert.False(called);
+            Engine.Run(0.45f);
+            Assert.True(called);
+            Assert.Equal(0, Copies("Grunt"));
+            Engine.Run(0.45f);
+            Assert.True(done);
+            Assert.Equal((1, 0), (Copies("Grunt"), Copies("Never")));
+            Assert.Same(gate.transform, GameObject.Find("Grunt(Clone)").transform.parent);
         }
 
         [Fact]
