@@ -72,7 +72,7 @@ namespace WellaNor.Utility
 
         /// <summary>
         /// Static, so 2D and 3D arrows share one cache; mixing the two types makes each reload
-        /// through Resources whenever the other loaded last.
+        /// through Resources (on enable and at Setup) whenever the other loaded last.
         /// </summary>
         static int loadedBasicTargetPrefabHash = -1;
         static int loadedHomingTargetPrefabHash = -1;
@@ -289,6 +289,7 @@ namespace WellaNor.Utility
             // Clears any previous flight first, so calling Setup again on a flying arrow does not
             // leave old markers behind.
             CleanUpData();
+            RefreshPrefabs();
             this.actualTargetRef = actualTargetRef;
             wasSetup = true;
 
