@@ -166,8 +166,8 @@ namespace JG_Lib.AI
                         if (hasVar)
                         {
                             object myVal = v.GetVal();
-                            object otherVal = v.GetVal();
-                            if (myVal != otherVal)
+                            object otherVal = dataToModify.GetVar(v.key).GetVal();
+                            if (!Equals(myVal, otherVal))
                                 dataToModify.SetVar(v, def.VarType, i);
                         }
                         else

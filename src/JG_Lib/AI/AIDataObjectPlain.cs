@@ -239,8 +239,7 @@ namespace JG_Lib.AI
         }
 
         /// <summary>
-        /// Unlike the setters, this never overwrites, and leaves varType at its default, which is
-        /// Float in the enum order.
+        /// Unlike the setters, this never overwrites an existing key.
         /// </summary>
         public void CreateBool(string key, bool b)
         {
@@ -249,6 +248,7 @@ namespace JG_Lib.AI
             AIVar a = new AIVar();
             a.key = key;
             a.b = b;
+            a.varType = (int)AIVar.AIVarType.Bool;
             objVariables.Add(a);
         }
 

@@ -74,8 +74,7 @@ namespace JG_Lib.AI
             switch (v)
             {
                 case AIVarType.Float:
-                    // Returns a boxed int here, so casting the result to float throws.
-                    return 0;
+                    return 0f;
 
                 case AIVarType.Bool:
                     return false;

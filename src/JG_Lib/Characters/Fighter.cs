@@ -29,7 +29,7 @@ namespace JG_Lib.Characters
 		float loopedAttackTimer;
 		float afterAttackDelay = 0.01f;
 		AttackCycleUsableData cycleData = new AttackCycleUsableData();
-		public void SetBody(GameObject body, GameObject owner)
+		public void SetBody(GameObject owner, GameObject body)
 		{
 			m_actualBody = body;
 		}

@@ -297,7 +297,7 @@ namespace JG_Lib.Characters
             return pos;
 
         }
-        public void SetBody(GameObject body, GameObject owner)
+        public void SetBody(GameObject owner, GameObject body)
         {
             if(body)
                 this.body = body.transform;

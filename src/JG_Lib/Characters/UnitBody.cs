@@ -423,9 +423,9 @@ namespace JG_Lib.Characters
             // can't transition into same state.
             if (currState != null && currState==state) return;
 
-            // The transitions map may redirect a request by type name. The redirected name is then
+            // The transitions map may redirect a request by state name. The redirected name is then
             // resolved with checkForRemap false, so remapping never chains.
-            if(transitionsMap.TryUseTransition(state.GetType().FullName, out string newStateType))
+            if(transitionsMap.TryUseTransition(state.GetStateName(), out string newStateType))
             {
                 TransitionToState(newStateType, isExternalCall,false, messages);
                 return;
@@ -448,7 +448,7 @@ namespace JG_Lib.Characters
             }
 
 
-            if (transitionsMap.TryUseTransition(typeof(T).FullName, out string newStateType))
+            if (transitionsMap.TryUseTransition(state.GetStateName(), out string newStateType))
             {
                 TransitionToState(newStateType, isExternalCall, false, messages);
                 return;
