@@ -1,0 +1,426 @@
+using System.Collections.Generic;
+using System.Linq;
+using JG_Lib.AI;
+using JG_Lib.Characters;
+using JG_Lib.Utility;
+using UnityEngine;
+using UnityEngine.Events;
+using WellaNor.Characters;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class UnitsTests : EngineTest
+    {
+        // ---------------- the unit as a level scene holds it ----------------
+
+        /// <summary>An enemy as a level's scene holds it: the animator controller it was made with,
+        /// health, hurt handling, data, sleep helpers, a custom action, and its states on a States
+        /// child, with the scene's Sleep, Hurt and Death states in the default-state slots.</summary>
+        static AIUnit BuildUnit(bool startSleeping = false, System.Action<AIUnit> scene = null)
+        {
+            AIUnit unit = null;
+            Engine.Build(() =>
+            {
+                var go = new GameObject("Enemy") { tag = "Enemy" };
+                RegisterController(go.AddComponent<Animator>());
+                go.AddComponent<Rigidbody>().isKinematic = true;
+                go.AddComponent<BoxCollider>();
+                go.AddComponent<ActionsScheduler>();
+                go.AddComponent<CharaHurt>();
+                go.AddComponent<GW_Health>();
+                go.AddComponent<JG_AIGroupListener>();
+                go.AddComponent<AIDataObjectMono>().m_data.SetString("mood", "grumpy");
+                go.AddComponent<UnitCustomAction>();
+
+                var model = new GameObject("Model");
+                model.transform.SetParent(go.transform);
+                model.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material((Shader)null) };
+                var fader = go.AddComponent<ExtTransperable>();
+                Engine.SetField(fader, "rends", new List<Renderer> { model.GetComponent<Renderer>() });
+
+                var states = new GameObject("States");
+                states.transform.SetParent(go.transform);
+                UnitState Named(string name)
+                {
+                    var s = states.AddComponent<IdleOnlyState>();
+                    Engine.SetField(s, "customStateName", name);
+                    return s;
+                }
+                var sleep = Named("Sleep");
+                var hurt = Named("Hurt");
+                var death = Named("Death");
+                states.AddComponent<AI_ReactionControlledState>();
+                states.AddComponent<PatrolState>().actions = new AIStateActionsCollection
+                {
+                    db = Database(),
+                    selectionMethod = AIStateActionsCollection.SelectionMethod.Highest,
+                    actions = { Action("Look Around", 30), Action("Pace", 10) },
+                };
+
+                var onSleep = go.AddComponent<AIOnSleepChanged>();
+                var helper = go.AddComponent<AI_ExtTransperableSleepHelper>();
+                unit = go.AddComponent<AIUnit>();
+                unit.startSleeping = startSleeping;
+                unit.defStatesCol.SleepState.state = sleep;
+                unit.defStatesCol.HurtState.state = hurt;
+                unit.defStatesCol.DeathState.state = death;
+                Engine.SetField(onSleep, "controller", unit);
+                Engine.SetField(helper, "controller", unit);
+                Engine.SetField(helper, "transperable", fader);
+                scene?.Invoke(unit);
+            });
+            return unit;
+        }
+
+        /// <summary>What the unit's animator controller holds: the parameters the unit sets, the
+        /// Idle and Sleep states with Sleep tagged, the hurt clip's events, death, and a custom
+        /// action tagged CustomAction.</summary>
+        static void RegisterController(Animator anim)
+        {
+            anim.AddParameter("IsAwake", AnimatorControllerParameterType.Bool);
+            anim.AddParameter("Hurt", AnimatorControllerParameterType.Trigger);
+            anim.AddParameter("Die", AnimatorControllerParameterType.Trigger);
+            anim.AddParameter("RNDAnim", AnimatorControllerParameterType.Int);
+            anim.AddParameter("MoveActionForward", AnimatorControllerParameterType.Trigger);
+            anim.AddState("Idle");
+            anim.AddState("Sleep", behaviours: Tags("Sleep", "Sleep"));
+            anim.AddState("Hurt", 0.5f, loop: false);
+            anim.AddState("Die", loop: false);
+            anim.AddState("Vanish A", 0.5f, loop: false, behaviours: Tags("Vanish A", "CustomAction"));
+            anim.AddTransition("Idle", "Sleep", "!IsAwake");
+            anim.AddTransition("Sleep", "Idle", "IsAwake");
+            anim.AddTransition("Any", "Die", "Die");
+            anim.AddTransition("Any", "Hurt", "Hurt");
+            anim.AddTransition("Hurt", "Idle", exitTime: 1);
+            anim.AddTransition("Vanish A", "Idle", exitTime: 1);
+            anim.AddEvent("Hurt", new AnimationEvent { time = 0f, functionName = "A_OnHurtStarted" });
+            anim.AddEvent("Hurt", new AnimationEvent { time = 0.4f, functionName = "A_OnHurtEnded" });
+        }
+
+        static JG_AnimatorTagBasic Tags(string state, params string[] tags)
+        {
+            var t = ScriptableObject.CreateInstance<JG_AnimatorTagBasic>();
+            t.SetStateName(state);
+            Engine.SetField(t, "tags", tags.ToList());
+            return t;
+        }
+
+        /// <summary>The behaviours database asset, listing Step by the assembly-qualified name
+        /// that Type.GetType resolves; an action names its behaviour the same way.</summary>
+        static AIBehaviorsDatabase Database()
+        {
+            var db = ScriptableObject.CreateInstance<AIBehaviorsDatabase>();
+            db.typesNames.Add(typeof(Step).AssemblyQualifiedName);
+            return db;
+        }
+
+        static AIStateAction Action(string key, int weight) =>
+            new AIStateAction(key, weight) { behaviorTypeName = typeof(Step).AssemblyQualifiedName };
+
+        /// <summary>A hit the way JG_Damager lands it: the contact first, then the damage.</summary>
+        static void Hit(AIUnit unit, int damage)
+        {
+            var health = unit.GetComponent<GW_Health>();
+            var info = new JG_DamagerInfo { damage = damage };
+            health.OnContactHappened(info);
+            health.TakeDamage(info);
+        }
+
+        static string Anim(AIUnit unit) =>
+            new[] { "Idle", "Sleep", "Hurt", "Die", "Vanish A" }.First(unit.animator.GetCurrentAnimatorStateInfo(0).IsName);
+
+        static string State(AIUnit unit) => unit.GetCurrStateObj.GetStateName();
+
+        // ---------------- one test per job ----------------
+
+        [Fact]
+        public void UnitSleepsWakesGetsHurtAndDies()
+        {
+            var unit = BuildUnit(startSleeping: true);
+            var model = unit.transform.Find("Model").GetComponent<Renderer>();
+            int slept = 0, woke = 0, died = 0;
+            var onSleep = unit.GetComponent<AIOnSleepChanged>();
+            ((UnityEvent)Engine.GetField(onSleep, "onSleepEntered")).AddListener(() => slept++);
+            ((UnityEvent)Engine.GetField(onSleep, "onSleepExitted")).AddListener(() => woke++);
+            unit.E_OnDeath += _ => died++;
+            Engine.Run(0.2f);
+
+            Assert.Equal("Sleep", State(unit));
+            Assert.Equal("Sleep", Anim(unit));
+            Assert.False(unit.isAwake);
+            Assert.False(unit.GetComponent<Collider>().enabled);
+            Assert.Equal(0f, model.material.color.a);
+
+            unit.WakeUp();
+            Engine.Run(1f);
+            Assert.IsType<AI_ReactionControlledState>(unit.GetCurrStateObj);
+            Assert.Equal("Idle", Anim(unit));
+            Assert.True(unit.isAwake);
+            Assert.True(unit.GetComponent<Collider>().enabled);
+            Assert.True(model.enabled);
+            Assert.Equal(1f, model.material.color.a, 3);
+            Assert.Equal(1, woke);
+
+            unit.GoToSleep();
+            Assert.Equal("Sleep", State(unit));
+            Assert.False(unit.GetComponent<Collider>().enabled);
+            unit.WakeUp();
+            Assert.Equal((1, 2), (slept, woke));
+
+            Hit(unit, 1);
+            Engine.Step(1 / 60f);
+            Assert.Equal("Hurt", State(unit));
+            Assert.Equal("Hurt", Anim(unit));
+            Assert.True(unit.IsHurting);
+            Engine.Run(0.6f);
+            Assert.IsType<AI_ReactionControlledState>(unit.GetCurrStateObj);
+            Assert.False(unit.IsHurting);
+            Assert.Equal(2f, unit.GetCurrHealth());
+
+            Hit(unit, 5);
+            Engine.Run(0.1f);
+            Assert.Equal("Death", State(unit));
+            Assert.Equal("Die", Anim(unit));
+            Assert.True(unit.isDead);
+            Assert.Equal(1, died);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void UnitDataHoldsItsStatesVariablesRunsWeightedBehavioursAndSwapsProfiles()
+        {
+            var unit = BuildUnit();
+            var patrol = unit.GetState<PatrolState>();
+            Engine.Run(0.1f);
+
+            // The states' definitions became the unit's data; the scene's own value is kept.
+            Assert.Equal("grumpy", (string)patrol.mood);
+            Assert.True(unit.data.HasVar(UnitStateDataVars.remainingAttacksCountKEY));
+
+            unit.TransitionToState<PatrolState>();
+            Engine.Run(5 / 60f);
+            Assert.Equal(new[] { "Look Around", "Look Around", "Look Around" }, patrol.ran);
+
+            // A profile replaces the data with its own copy; the awake data comes back after.
+            var profile = ScriptableObject.CreateInstance<AIDataObjectSO>();
+            profile.data.SetString("mood", "angry");
+            unit.data.UpdateData(profile);
+            Assert.Equal("angry", (string)patrol.mood);
+            unit.data.SetString("mood", "furious");
+            Assert.Equal("angry", profile.data.GetString("mood"));
+            unit.data.RestoreDataToAwakeState();
+            Assert.Equal("grumpy", (string)patrol.mood);
+        }
+
+        [Fact]
+        public void TriggerPlaysACustomActionThatStopsTheUnitThinkingUntilItEnds()
+        {
+            var unit = BuildUnit();
+            var custom = unit.GetComponent<UnitCustomAction>();
+            Engine.Build(() =>
+            {
+                var zone = new GameObject("Vanish Zone");
+                zone.transform.position = new Vector3(5, 0, 0);
+                zone.AddComponent<BoxCollider>().isTrigger = true;
+                var trigger = zone.AddComponent<TriggerUnitCustomAction>();
+                trigger.aiControl = ScriptableObject.CreateInstance<Var_AIGeneralControlPair>();
+                trigger.customActionsNames = new List<string> { "Vanish A" };
+            });
+            Engine.Run(0.1f);
+            Assert.True(unit.CanThink);
+
+            unit.transform.position = new Vector3(5, 0, 0);
+            Engine.Run(0.25f);
+            Assert.Equal("Vanish A", Anim(unit));
+            Assert.Equal(UnitCustomAction.State.IsRunning, custom.state);
+            Assert.False(unit.CanThink);
+
+            Engine.Run(0.5f);
+            Assert.Equal("Idle", Anim(unit));
+            Assert.Equal(UnitCustomAction.State.IsOver, custom.state);
+            Assert.True(unit.CanThink);
+        }
+
+        // ---------------- the rules the jobs rest on ----------------
+
+        [Fact]
+        public void ActionsAreChosenByTheCollectionsSelectionMethod()
+        {
+            var col = new AIStateActionsCollection
+            {
+                actions = { new AIStateAction("a", 5), new AIStateAction("b", 10), new AIStateAction("c", 20), new AIStateAction("d", 100), new AIStateAction("e", 0) },
+            };
+            string Pick(AIStateActionsCollection.SelectionMethod method)
+            {
+                col.selectionMethod = method;
+                return col.GetAction();
+            }
+            Assert.Equal("d", Pick(AIStateActionsCollection.SelectionMethod.Highest));
+            Assert.Equal("e", Pick(AIStateActionsCollection.SelectionMethod.Lowest));
+            Assert.Equal("c", Pick(AIStateActionsCollection.SelectionMethod.Average));
+            Assert.Equal("b", Pick(AIStateActionsCollection.SelectionMethod.Median));
+
+            var picks = Enumerable.Range(0, 2000).Select(_ => Pick(AIStateActionsCollection.SelectionMethod.RND)).ToList();
+            Assert.DoesNotContain("e", picks);
+            Assert.InRange(picks.Count(p => p == "d") / 2000f, 0.69f, 0.79f);
+            Assert.InRange(picks.Count(p => p == "a") / 2000f, 0.02f, 0.06f);
+        }
+
+        [Fact]
+        public void TheTransitionMapRemapsANamedStateForItsUsesWhileItsSourceLives()
+        {
+            var unit = BuildUnit();
+            Engine.Run(0.1f);
+            var sleep = unit.defStatesCol.SleepState.state;
+            var patrol = unit.GetState<PatrolState>();
+
+            unit.GetTransitionsMap.AddTransition(sleep, unit.defStatesCol.DeathState.state, unit, 1);
+            unit.TransitionToState(sleep);
+            Assert.Equal("Death", State(unit));
+            unit.TransitionToState(sleep);
+            Assert.Equal("Sleep", State(unit));
+
+            var cutscene = new GameObject("Cutscene").AddComponent<ActionsScheduler>();
+            unit.GetTransitionsMap.AddTransition(patrol, sleep, cutscene);
+            unit.TransitionToState<PatrolState>();
+            Assert.Equal("Sleep", State(unit));
+            Object.Destroy(cutscene);
+            Engine.Step(1 / 60f);
+            unit.TransitionToState<PatrolState>();
+            Assert.Same(patrol, unit.GetCurrStateObj);
+        }
+
+        [Fact]
+        public void SleepingUnitsWakeByThemselvesAndTakeNoDamageWhileAsleepIfLimited()
+        {
+            var unit = BuildUnit(startSleeping: true, u =>
+            {
+                Engine.SetField(u, "autoWakeUp", true);
+                Engine.SetField(u, "damageReciptionLimiters", new List<UnitBody3D.TakeDamageLimiters> { UnitBody3D.TakeDamageLimiters.LimitWhileSleeping });
+            });
+            Engine.Run(0.5f);
+            Assert.False(unit.isAwake);
+            Assert.False(unit.ExtCanTakeDamage());
+
+            Engine.Run(0.6f);
+            Assert.True(unit.isAwake);
+            Assert.True(unit.ExtCanTakeDamage());
+
+            // Still asleep while the Sleep-tagged clip plays, though told to wake.
+            unit.SleepInstantly();
+            Engine.Run(0.1f);
+            unit.WakeUp();
+            Assert.False(unit.isAwake);
+            Engine.Step(1 / 60f);
+            Assert.True(unit.isAwake);
+        }
+
+        [Fact]
+        public void DeathAndHurtFollowHealthAndTheHurtRules()
+        {
+            var unit = BuildUnit();
+            int hurts = 0;
+            unit.E_OnNoKillDamageContact += (_, _, _) => hurts++;
+            Engine.Run(0.1f);
+
+            Hit(unit, 1);
+            Engine.Run(0.1f);
+            Hit(unit, 1);
+            Assert.Equal((1, 1f), (hurts, unit.GetCurrHealth()));
+
+            Engine.Run(0.6f);
+            unit.HurtBreaksCurrState = false;
+            Hit(unit, 0);
+            Assert.IsType<AI_ReactionControlledState>(unit.GetCurrStateObj);
+            Assert.Equal(1, hurts);
+
+            unit.Die();
+            Assert.Equal("Death", State(unit));
+            Assert.True(unit.isDead);
+            Assert.Equal(0f, unit.GetCurrHealth());
+        }
+
+        [Fact]
+        public void GeneralControlStopsThinkingOrSendsTheUnitToANamedState()
+        {
+            var unit = BuildUnit();
+            Engine.Run(0.1f);
+            void Apply(AIGeneralControl.Mode mode, string state = "") =>
+                new AIGeneralControl { mode = mode, activity = false, fullStateName = state }.ApplyWorkOn(unit.gameObject);
+
+            Apply(AIGeneralControl.Mode.Activity);
+            Apply(AIGeneralControl.Mode.DoNothing);
+            Assert.False(unit.CanThink);
+            Apply(AIGeneralControl.Mode.State);
+            Assert.True(unit.CanThink);
+            Assert.IsType<AI_ReactionControlledState>(unit.GetCurrStateObj);
+            Apply(AIGeneralControl.Mode.Activity);
+            Apply(AIGeneralControl.Mode.State, "Sleep");
+            Assert.True(unit.CanThink);
+            Assert.Equal("Sleep", State(unit));
+            Apply(AIGeneralControl.Mode.State, typeof(PatrolState).FullName);
+            Assert.IsType<PatrolState>(unit.GetCurrStateObj);
+        }
+
+        [Fact]
+        public void DataVariablesKeepTheirTypeAndCollectingOverridesOnlyWhenForced()
+        {
+            var plain = new AIDataObjectPlain();
+            plain.CreateBool("alert", true);
+            Assert.True(plain.GetBool("alert", out bool alert) && alert);
+            Assert.False(plain.GetInt("missing", out int missing));
+            Assert.Equal(1, missing);
+            Assert.Equal(0f, (float)new AIVar { varType = (int)AIVar.AIVarType.Float }.GetDefVal());
+
+            var unit = BuildUnit();
+            Engine.Run(0.1f);
+            var data = unit.data.data;
+            unit.data.CollectVariables(ref data, false);
+            Assert.Equal("grumpy", data.GetString("mood"));
+            unit.data.CollectVariables(ref data, true);
+            Assert.Equal("calm", data.GetString("mood"));
+        }
+        [Fact]
+        public void AUnitHandsItsBodyToItsFighterSoRangesFollowTheBodysScale()
+        {
+            AIUnit unit = null;
+            Engine.Build(() =>
+            {
+                var go = new GameObject("Giant");
+                go.AddComponent<GW_Health>();
+                go.AddComponent<Fighter>();
+                var model = new GameObject("Model");
+                model.transform.SetParent(go.transform);
+                model.transform.localScale = Vector3.one * 2;
+                unit = go.AddComponent<AIUnit>();
+                Engine.SetField(unit, "actualBody", model.transform);
+            });
+            // (the attack's start 1 + the fighter's radius 0.5) times the body's scale 2
+            Assert.Equal(3f, unit.GetAttackStartRange());
+        }
+    }
+
+    /// <summary>A state of the game's kind: its public definitions are the unit's data, and it
+    /// runs its actions as behaviours.</summary>
+    public class PatrolState : UnitState
+    {
+        public AIVarStringDef mood = "calm";
+        public AIActionsCollectionDef actions;
+        public List<string> ran = new List<string>();
+        AIStateBehaviorFSM fsm;
+        public override void OnEnter() => fsm = ((AIStateActionsCollection)actions).CreateFSM(this);
+        public override void OnUpdate() => fsm.OnUpdate();
+        public override void OnExit() => fsm.OnExit();
+    }
+
+    /// <summary>A behaviour that runs for two updates.</summary>
+    public class Step : AIStateBehavior<AIUnit, PatrolState>
+    {
+        int left;
+        protected override void I_OnEnter(AIUnit unit, PatrolState state) { left = 2; state.ran.Add(behaviorName); }
+        protected override void I_OnUpdate(AIUnit unit, PatrolState state) => left--;
+        protected override void I_OnExit(AIUnit unit, PatrolState state) { }
+        protected override bool I_IsRunning(AIUnit unit, PatrolState state) => left > 0;
+    }
+}
