@@ -25,7 +25,7 @@ namespace Game.Tests
             return go;
         }
 
-        static T Add<T>(GameObject go, params (string name, object value)[] fields) where T : Component
+        internal static T Add<T>(GameObject go, params (string name, object value)[] fields) where T : Component
         {
             var c = go.AddComponent<T>();
             foreach (var (name, value) in fields) Engine.SetField(c, name, value);

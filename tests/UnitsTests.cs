@@ -1,11 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
+using JG_Lib;
 using JG_Lib.AI;
 using JG_Lib.Characters;
+using JG_Lib.Interaction_System;
 using JG_Lib.Utility;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.Events;
 using WellaNor.Characters;
+using WellaNor.Interaction_System;
 using Xunit;
 
 namespace Game.Tests
@@ -242,6 +246,78 @@ namespace Game.Tests
             Assert.True(unit.CanThink);
         }
 
+        [Fact]
+        public void ReactionsMoveIdleAndSwitchUnitsAndGiveThemBackTheirStates()
+        {
+            static void Walker(AIUnit u) { u.gameObject.AddComponent<NavMeshAgent>(); u.gameObject.AddComponent<AgentMover>(); }
+            var a = BuildUnit(scene: Walker);
+            var b = BuildUnit(scene: Walker);
+            Transform spotA = null, spotB = null;
+            ReactionCollection chain = null;
+            Engine.Build(() =>
+            {
+                spotA = new GameObject("Spot A").transform;
+                spotA.SetPositionAndRotation(new Vector3(3, 0, 0), Quaternion.Euler(0, 180, 0));
+                spotB = new GameObject("Spot B").transform;
+                spotB.position = new Vector3(0, 0, 3);
+                var go = new GameObject("Cutscene");
+                chain = go.AddComponent<ReactionCollection>();
+                InteractionTests.Add<R_AIMove>(go, ("movementData", new List<R_AIMove.UnitToPosPair> {
+                    new R_AIMove.UnitToPosPair { controller = a, moveTarget = spotA, faceFwdAfterMove = true },
+                    new R_AIMove.UnitToPosPair { controller = b, moveTarget = spotB } }));
+                InteractionTests.Add<R_AIIdle>(go, ("idlers", new List<R_AIIdle.UnitToIdleTimePair> { new(a, 0.5f), new(b, -1) }));
+                InteractionTests.Add<R_ChangeCharaState>(go, ("controllers", new UnitBody3D[] { a, b }),
+                    ("state", a.GetState<AI_ReactionControlledState>()), ("transitionDelay", 0.3f));
+                InteractionTests.Add<R_AIMove>(go, ("moveCommand", 0), ("movementData", new List<R_AIMove.UnitToPosPair> {
+                    new R_AIMove.UnitToPosPair { controller = a, moveTarget = spotB, stateOnDoneMoving = a.GetState<PatrolState>() },
+                    new R_AIMove.UnitToPosPair { controller = b, moveTarget = spotA } }));
+                InteractionTests.Add<R_AIControl>(go, ("units", new List<UnitBody> { a }), ("control", new AIGeneralControl { mode = AIGeneralControl.Mode.Activity }));
+            });
+            Engine.Run(0.1f);
+            a.TransitionToState<PatrolState>();
+            b.TransitionToState<PatrolState>();
+            bool done = false;
+            chain.PlayCollection(() => done = true);
+            void Until(System.Func<bool> met) { for (int i = 0; i < 900 && !met(); i++) Engine.Step(1 / 60f); Assert.True(met()); }
+            bool Led(AIUnit u) => u.GetCurrStateObj is AI_ReactionControlledState;
+            bool At(AIUnit u, Transform spot) => Vector3.Distance(u.transform.position, spot.position) < 0.01f;
+
+            // In sequence: b waits for a to arrive and turn; each gets its old state back.
+            Engine.Run(1f);
+            Assert.True(Led(a) && a.transform.position.x > 1);
+            Assert.Equal(Vector3.zero, b.transform.position);
+            Assert.IsType<PatrolState>(b.GetCurrStateObj);
+            Until(() => b.transform.position != Vector3.zero);
+            Assert.True(At(a, spotA) && Quaternion.Angle(a.transform.rotation, spotA.rotation) <= 3);
+            Assert.IsType<PatrolState>(a.GetCurrStateObj);
+            Assert.True(Led(b));
+
+            // Idle: a is held for half a second, b (a negative time) is left alone.
+            Until(() => Led(a));
+            Assert.True(At(b, spotB));
+            Assert.IsType<PatrolState>(b.GetCurrStateObj);
+            Engine.Run(0.45f);
+            Assert.True(Led(a));
+            Engine.Run(0.1f);
+            Assert.IsType<PatrolState>(a.GetCurrStateObj);
+
+            // The state change comes after its delay, to both.
+            Engine.Run(0.2f);
+            Assert.IsType<PatrolState>(b.GetCurrStateObj);
+            Engine.Run(0.15f);
+            Assert.True(Led(a) && Led(b));
+
+            // In parallel both move at once; a ends in the state given, b in its own; then a stops thinking.
+            Engine.Run(1f);
+            Assert.False(At(a, spotA) || At(b, spotB));
+            Until(() => done);
+            Assert.True(At(a, spotB) && At(b, spotA));
+            Assert.IsType<PatrolState>(a.GetCurrStateObj);
+            Assert.True(Led(b));
+            Assert.Equal((false, true), (a.CanThink, b.CanThink));
+            Assert.Empty(Engine.Errors);
+        }
+
         // ---------------- the rules the jobs rest on ----------------
 
         [Fact]
@@ -403,7 +479,7 @@ namespace Game.Tests
 
     /// <summary>A state of the game's kind: its public definitions are the unit's data, and it
     /// runs its actions as behaviours.</summary>
-    public class PatrolState : UnitState
+    public class PatrolState : UnitState3D
     {
         public AIVarStringDef mood = "calm";
         public AIActionsCollectionDef actions;
