@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using JG_Lib.Characters;
 using JG_Lib.Utility;
 using UnityEngine;
+using WellaNor.Characters;
 using Xunit;
 
 namespace Game.Tests
@@ -25,7 +27,6 @@ namespace Game.Tests
             {
                 var entry = ScriptableObject.CreateInstance<EnemiesWaveSpawnable>();
                 entry.go = prefab;
-                entry.waitTillDeath = false;
                 entries.Add(entry);
             }
             Engine.SetField(wave, "spawnables", entries);
@@ -41,17 +42,25 @@ namespace Game.Tests
         public void AWaveSpawnsItsEntriesInOrderAtPingPongPointsAndCompletes()
         {
             var grunt = Engine.CreatePrefab("Grunt");
+            grunt.AddComponent<Animator>();
+            grunt.AddComponent<GW_Health>();
+            grunt.AddComponent<AIUnit>();
             EnemiesWave wave = null;
             Engine.Build(() => wave = Wave(null, "Wave", grunt, 4, EnemiesWave.SpawnMethod.PingPong));
             int started = 0, completed = 0;
             wave.onWaveStarted.AddListener(() => started++);
             wave.onWaveCompleted.AddListener(() => completed++);
 
+            // Each entry waits for the death of the unit it spawned before the next comes.
             wave.ActivateWave();
-            Engine.Run(0.45f);
-            Assert.True(wave.isRunning);
-            Assert.Equal(new List<float> { 0, 1 }, SpawnedXs("Grunt"));
-            Engine.Run(0.6f);
+            for (int i = 1; i <= 4; i++)
+            {
+                Engine.Run(0.45f);
+                Assert.Equal(i, SpawnedXs("Grunt").Count);
+                Assert.True(wave.isRunning);
+                Object.FindObjectsOfType<AIUnit>().Single(u => !u.isDead).Die();
+            }
+            Engine.Run(0.2f);
             Assert.Equal(new List<float> { 0, 1, 2, 1 }, SpawnedXs("Grunt"));
             Assert.Equal((1, 1, false), (started, completed, wave.isRunning));
             Assert.Empty(Engine.Errors);
