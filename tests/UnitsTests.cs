@@ -268,7 +268,7 @@ namespace Game.Tests
                 InteractionTests.Add<R_AIIdle>(go, ("idlers", new List<R_AIIdle.UnitToIdleTimePair> { new(a, 0.5f), new(b, -1) }));
                 InteractionTests.Add<R_ChangeCharaState>(go, ("controllers", new UnitBody3D[] { a, b }),
                     ("state", a.GetState<AI_ReactionControlledState>()), ("transitionDelay", 0.3f));
-                InteractionTests.Add<R_AIMove>(go, ("moveCommand", 0), ("movementData", new List<R_AIMove.UnitToPosPair> {
+                InteractionTests.Add<R_AIMove>(go, ("moveCommand", 0 /* its private MoveCommand.Paralell */), ("movementData", new List<R_AIMove.UnitToPosPair> {
                     new R_AIMove.UnitToPosPair { controller = a, moveTarget = spotB, stateOnDoneMoving = a.GetState<PatrolState>() },
                     new R_AIMove.UnitToPosPair { controller = b, moveTarget = spotA } }));
                 InteractionTests.Add<R_AIControl>(go, ("units", new List<UnitBody> { a }), ("control", new AIGeneralControl { mode = AIGeneralControl.Mode.Activity }));
