@@ -54,6 +54,15 @@ namespace JG_Lib.Characters
 			}
 		}
 
+		private void OnTriggerEnter(Collider other)
+		{
+			OnGOEntered(other.gameObject);
+		}
+		private void OnTriggerExit(Collider other)
+		{
+			OnGOExitted(other.gameObject);
+		}
+
 		protected virtual void OnGOEntered(GameObject go)
 		{
 			if (!modes.Contains(DamagerMode.TriggerEnter))
@@ -110,7 +119,7 @@ namespace JG_Lib.Characters
 		{
 			GW_Health targetHealth = d.damageRecieverH;
 
-			if (targetHealth) targetHealth.OnContactHappened(damage);
+			if (targetHealth) targetHealth.OnContactHappened(d);
 
 			if (targetHealth) targetHealth.DoesDamageKill(d);
 			onContactHappened?.Invoke(d);
@@ -123,7 +132,7 @@ namespace JG_Lib.Characters
 			if (!targetHealth) targetHealth = GetHealth(d.damageReciever);
 			if (targetHealth)
 			{
-				targetHealth.TakeDamage(damage);
+				targetHealth.TakeDamage(d);
 				// Only healths that were actually hit count toward the limits.
 				damagedHealths.Add(targetHealth);
 			}

@@ -77,7 +77,7 @@ namespace JG_Lib.Utility
 
         protected virtual void Update()
         {
-            updateBodyParts = animator.IsAnimatorTagActive(ref collector, "DefaultAttack", "SpeciaAttack", "UpdateBodyParts");
+            updateBodyParts = animator.IsAnimatorTagActive(ref collector, "DefaultAttack", "SpecialAttack", "UpdateBodyParts");
             UpdateBodyPartsActivity();
         }
 
