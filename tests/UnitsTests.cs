@@ -17,7 +17,7 @@ namespace Game.Tests
         /// <summary>An enemy as a level's scene holds it: the animator controller it was made with,
         /// health, hurt handling, data, sleep helpers, a custom action, and its states on a States
         /// child, with the scene's Sleep, Hurt and Death states in the default-state slots.</summary>
-        static AIUnit BuildUnit(bool startSleeping = false, System.Action<AIUnit> scene = null)
+        internal static AIUnit BuildUnit(bool startSleeping = false, System.Action<AIUnit> scene = null)
         {
             AIUnit unit = null;
             Engine.Build(() =>

@@ -138,14 +138,16 @@ namespace JG_Lib.AI
                 var _u = _e as UnitController;
                 if (_u.isAwake && !_u.isIdleOnly) {
                     processableEnemies.Add(_u);
+                    // The profile's data replaces the unit's data, so it goes in before the attack
+                    // limit is written into it.
+                    var _dataOverridedInInspector = unitProfiles[_u].groupData;
+                    if (_dataOverridedInInspector) {
+                        _u.data.UpdateData(_dataOverridedInInspector);
+                    }
                     if (_u.data) {
                         // The profile lookup relies on AddEnemy having stored an entry for every
                         // unit it puts in detectedSleepingEnemies.
                         _u.data.SetInt("Group_MaxAttacksCount", unitProfiles[_u].maxAttacksCount);
-                    }
-                    var _dataOverridedInInspector = unitProfiles[_u].groupData;
-                    if (_dataOverridedInInspector) {
-                        _u.data.UpdateData(_dataOverridedInInspector);
                     }
                     I_AddAwakeUnit(_u);
                     E_OnUnitAdded?.Invoke(_u);
