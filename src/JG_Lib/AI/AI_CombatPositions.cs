@@ -83,12 +83,13 @@ namespace JG_Lib.AI
                 //then set it
 
                 var sortedPos = GetPositionsSortedByClosest(attacker);
-                // If a closer spot exists, the attacker is moved to the nearest empty one, which
-                // may be -1 when all are taken.
+                // If a closer spot exists, the attacker is moved to the nearest empty one; with
+                // every other spot taken it keeps its own.
                 if (sortedPos[0] != positions[index])
                 {
                     //closest pos is 0
-                    index = GetIndexForNewOccupier(attacker);
+                    int nearestEmpty = GetIndexForNewOccupier(attacker);
+                    if (nearestEmpty >= 0) index = nearestEmpty;
                 }
                 // SetAttacker frees the attacker's old spot first, so it never holds two spots at
                 // once.

@@ -139,9 +139,13 @@ namespace UnityEngine.AI
             if (m_DesiredVelocity != Vector3.zero)
             {
                 var to = m_Destination - t.position;
-                float step = Math.Min(m_Speed * dt, to.magnitude - m_StoppingDistance);
+                float left = to.magnitude - m_StoppingDistance;
                 m_Velocity = to.normalized * m_Speed;
-                if (step > 0) t.position += to.normalized * step;
+                // The last step (one that would leave less than the 1e-4 arrival margin) lands on
+                // the stopping point itself, so an arrived agent's remaining distance is its
+                // stopping distance, as in Unity.
+                if (m_Speed * dt + 1e-4f >= left) t.position = m_Destination - to.normalized * m_StoppingDistance;
+                else t.position += to.normalized * (m_Speed * dt);
                 var flat = new Vector3(to.x, 0, to.z);
                 if (m_UpdateRotation && flat.sqrMagnitude > 1e-8f)
                     t.rotation = Quaternion.RotateTowards(t.rotation, Quaternion.LookRotation(flat), m_AngularSpeed * dt);
