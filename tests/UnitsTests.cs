@@ -98,7 +98,7 @@ namespace Game.Tests
             anim.AddEvent("Hurt", new AnimationEvent { time = 0.4f, functionName = "A_OnHurtEnded" });
         }
 
-        static JG_AnimatorTagBasic Tags(string state, params string[] tags)
+        internal static JG_AnimatorTagBasic Tags(string state, params string[] tags)
         {
             var t = ScriptableObject.CreateInstance<JG_AnimatorTagBasic>();
             t.SetStateName(state);
