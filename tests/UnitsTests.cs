@@ -21,7 +21,7 @@ namespace Game.Tests
         /// <summary>An enemy as a level's scene holds it: the animator controller it was made with,
         /// health, hurt handling, data, sleep helpers, a custom action, and its states on a States
         /// child, with the scene's Sleep, Hurt and Death states in the default-state slots.</summary>
-        static AIUnit BuildUnit(bool startSleeping = false, System.Action<AIUnit> scene = null)
+        internal static AIUnit BuildUnit(bool startSleeping = false, System.Action<AIUnit> scene = null)
         {
             AIUnit unit = null;
             Engine.Build(() =>
@@ -102,7 +102,7 @@ namespace Game.Tests
             anim.AddEvent("Hurt", new AnimationEvent { time = 0.4f, functionName = "A_OnHurtEnded" });
         }
 
-        static JG_AnimatorTagBasic Tags(string state, params string[] tags)
+        internal static JG_AnimatorTagBasic Tags(string state, params string[] tags)
         {
             var t = ScriptableObject.CreateInstance<JG_AnimatorTagBasic>();
             t.SetStateName(state);
