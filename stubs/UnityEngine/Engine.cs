@@ -252,7 +252,6 @@ namespace UnityEngine
         // ---------------- input ----------------
         public static void SetKey(KeyCode key, bool down) => Input.SetKey(key, down);
         public static void SetAxis(string axis, float value) => Input.SetAxis(axis, value);
-        public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
 
         // ---------------- fields ----------------
         /// <summary>Sets a field (private ones too, in base classes too) the way a scene file would.</summary>

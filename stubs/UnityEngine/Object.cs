@@ -86,6 +86,5 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) => AllOfType(type, false).ToArray();
         public static Object[] FindObjectsOfType(Type type, bool includeInactive) => AllOfType(type, includeInactive).ToArray();
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
     }
 }

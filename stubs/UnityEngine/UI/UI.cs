@@ -27,7 +27,6 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public static void ForceUpdateCanvases() { }
     }
 }
 
@@ -48,8 +47,6 @@ namespace UnityEngine.UI
         public virtual Material material { get; set; }
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
-        public void SetAllDirty() { }
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -63,11 +60,6 @@ namespace UnityEngine.UI
         public float fillAmount { get; set; } = 1f;
         public bool preserveAspect { get; set; }
         public void SetNativeSize() { }
-    }
-
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
     }
 
     public class Text : MaskableGraphic
