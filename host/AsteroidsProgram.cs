@@ -137,6 +137,6 @@ namespace Host
             return go;
         }
 
-        static Sprite Sprite(string name) => UnityEngine.Sprite.Create(new Texture2D(64, 64) { name = name }, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
+        static Sprite Sprite(string name) => Ui.BlankSprite(name);
     }
 }

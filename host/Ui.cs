@@ -34,6 +34,9 @@ namespace Host
 
         public static Toggle Toggle(string name, Transform parent) => Add<Toggle>(name, parent);
 
+        /// <summary>A blank sprite standing for missing art.</summary>
+        public static Sprite BlankSprite(string name) => Sprite.Create(new Texture2D(64, 64) { name = name }, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
+
         public static TMP_InputField Input(string name, Transform parent) => Add<TMP_InputField>(name, parent);
 
         /// <summary>A row prefab with its toggle on the row itself: "click &lt;row name&gt;" toggles it.</summary>

@@ -82,7 +82,7 @@ namespace Host
             UnlockedImage = Icon(title),
         };
 
-        static Sprite Icon(string name) => Sprite.Create(new Texture2D(64, 64) { name = name }, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
+        static Sprite Icon(string name) => Ui.BlankSprite(name);
 
         /// <summary>The popup: backgrounds, icon, title and description, faded in and out by its CutSceneFaderAlpha.</summary>
         static JG_AchievementPopup PopupPrefab()
@@ -143,18 +143,12 @@ namespace Host
         }
 
         /// <summary>A button whose text is its name, so `show` lists it while it is active.</summary>
-        static Button LabelledButton(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent ? parent.transform : null);
-            go.AddComponent<TextMeshProUGUI>().text = name;
-            return go.AddComponent<Button>();
-        }
+        static Button LabelledButton(GameObject parent, string name) => ShownObject(name, parent ? parent.transform : null).AddComponent<Button>();
 
         /// <summary>A clickable object of the scene that plays its one reaction on the achievement.</summary>
         static void AchievementTrigger(string name, R_AchievementsControl.Command command, string achievement, int progress)
         {
-            var go = SavableObject(name, null);
+            var go = ShownObject(name, null);
             var collection = go.AddComponent<ReactionCollection>();
             var reaction = go.AddComponent<R_AchievementsControl>();
             Engine.SetField(reaction, "command", command);

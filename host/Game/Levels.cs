@@ -77,10 +77,10 @@ namespace Host
                 var cellarDoor = new GameObject("Cellar Door").AddComponent<ScenePartLoader>();
                 Engine.SetField(cellarDoor, "loadMethod", ScenePartLoader.LoadMethod.External);
                 Engine.SetField(cellarDoor, "scenes", new[] { SavingAsset<ScriptableObject>(Cellar) });//the scene asset: only its name is read
-                Clicked(SavableObject("Open Cellar", null), cellarDoor.ExtLoadScenes);
-                Clicked(SavableObject("Close Cellar", null), cellarDoor.ExtUnloadScenes);
+                Clicked(ShownObject("Open Cellar", null), cellarDoor.ExtLoadScenes);
+                Clicked(ShownObject("Close Cellar", null), cellarDoor.ExtUnloadScenes);
             });
-            Engine.RegisterScene(Cellar, () => SavableObject("Cellar", null));
+            Engine.RegisterScene(Cellar, () => ShownObject("Cellar", null));
         }
 
         static partial void BuildLevels()
@@ -110,7 +110,7 @@ namespace Host
             Engine.SetField(respawn, "areWeRespawning", areWeRespawning);
             AddSavable<S_RespawnManager>(respawn.gameObject, "RespawnManager");
 
-            var location = SavableObject("Location", persistent.transform).GetComponent<TextMeshProUGUI>();
+            var location = ShownObject("Location", persistent.transform).GetComponent<TextMeshProUGUI>();
             location.text = "";
             var listener = location.gameObject.AddComponent<JG_OnLevelLoadedEventListener>();
             Engine.SetField(listener, "afterLoadedPlayableLevel", afterLoadedPlayableLevel);
@@ -120,14 +120,14 @@ namespace Host
 
             BuildDeathScreen(persistent);
 
-            Clicked(SavableObject("New Game", null), () => LevelsManagerAdv.instance.StartNewGame());
-            Clicked(SavableObject("Continue Game", null), () => LevelsManagerAdv.instance.ContinueGame(JG_SavingSystem.instance.GetCurrSlotData(false)));
+            Clicked(ShownObject("New Game", null), () => LevelsManagerAdv.instance.StartNewGame());
+            Clicked(ShownObject("Continue Game", null), () => LevelsManagerAdv.instance.ContinueGame(JG_SavingSystem.instance.GetCurrSlotData(false)));
         }
 
         /// <summary>Hidden until the player dies; a respawn button is shown while the respawn manager holds its kind.</summary>
         static void BuildDeathScreen(GameObject persistent)
         {
-            var screen = SavableObject("Death Screen", persistent.transform);
+            var screen = ShownObject("Death Screen", persistent.transform);
             screen.GetComponent<TextMeshProUGUI>().text = "You died";
             var view = screen.AddComponent<UIView>();
             var display = Child(persistent, "Respawn Display").AddComponent<JG_RespawnDisplayController>();
@@ -142,7 +142,7 @@ namespace Host
 
         static GameObject RespawnButton(UIView screen, string name, UnityAction respawn)
         {
-            var button = SavableObject(name, screen.transform);
+            var button = ShownObject(name, screen.transform);
             Clicked(button, () => { screen.Hide(); respawn(); });
             return button;
         }
@@ -151,7 +151,7 @@ namespace Host
         static void BuildHintsScene()
         {
             new GameObject("Persistant Scene BootStrapper").AddComponent<PersistantSceneBootStrapper>();
-            var continueObj = SavableObject("Continue", null);
+            var continueObj = ShownObject("Continue", null);
             var continueButton = continueObj.AddComponent<ContinueButton>();
             Engine.SetField(continueButton, "button", continueObj.AddComponent<Button>());
             Engine.SetField(continueButton, "view", continueObj.AddComponent<UIView>());
@@ -162,7 +162,7 @@ namespace Host
             Engine.SetField(hints, "requiresContinueClick", true);
             Engine.SetField(hints, "wasContinueClicked", wasContinuePressed);
             Engine.SetField(hints, "loadOperation", levelLoadOperation);
-            SavableObject("Hint", null).GetComponent<TextMeshProUGUI>().text = "A checkpoint or a bonfire keeps your place when you fall.";
+            ShownObject("Hint", null).GetComponent<TextMeshProUGUI>().text = "A checkpoint or a bonfire keeps your place when you fall.";
         }
 
         /// <summary>What every level holds: the persistent scene's bootstrapper, its entry points (20 m
@@ -178,8 +178,8 @@ namespace Host
             }
             var player = new GameObject("Player") { tag = "Player" };
             Engine.SetField(player.AddComponent<JG_CharacterController>(), "charaType", hero);
-            Clicked(SavableObject("Die", null), PlayerDied.Raise);
-            Clicked(SavableObject("Main Menu", null), () => LevelsManagerAdv.instance.LoadMainMenu());
+            Clicked(ShownObject("Die", null), PlayerDied.Raise);
+            Clicked(ShownObject("Main Menu", null), () => LevelsManagerAdv.instance.LoadMainMenu());
         }
 
         /// <summary>A click on the gate takes the player to the entry point of the level.</summary>
@@ -202,7 +202,7 @@ namespace Host
         /// <summary>An object whose click plays its reactions.</summary>
         static GameObject Reactions(string name)
         {
-            var go = SavableObject(name, null);
+            var go = ShownObject(name, null);
             Clicked(go, go.AddComponent<ReactionCollection>().PlayCollection);
             return go;
         }

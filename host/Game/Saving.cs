@@ -41,7 +41,7 @@ namespace Host
             new GameObject("Level Identity Info").AddComponent<GameLevelIdentityInfo>();
             AddSavable<S_RunTimeObjsCollection>(new GameObject("Run Time Objects"), "RunTimeObjs");
 
-            var crate = SavableObject("Crate", null);
+            var crate = ShownObject("Crate", null);
             crate.transform.position = new Vector3(2, 0, 1);
             AddSavable<S_Transform>(crate, "Crate.Transform");
             Engine.SetField(crate.GetComponent<S_Transform>(), "saveRot", true);
@@ -49,7 +49,7 @@ namespace Host
             AddSavable<S_Name>(crate, "Crate.Name");
             Engine.SetField(AddSavable<S_ColorSpriteRenderer>(crate, "Crate.Color"), "sr", crate.AddComponent<SpriteRenderer>());
 
-            var door = SavableObject("Door", null);
+            var door = ShownObject("Door", null);
             var animator = door.AddComponent<Animator>();
             animator.AddState("Closed");
             animator.AddState("Open");
@@ -58,12 +58,12 @@ namespace Host
 
             var lamps = new GameObject("Lamps");
             Engine.SetField(AddSavable<S_ObjActivityMultiO>(lamps, "Lamps.Activity"), "entities",
-                new[] { SavableObject("Lamp A", lamps.transform), SavableObject("Lamp B", lamps.transform) });
+                new[] { ShownObject("Lamp A", lamps.transform), ShownObject("Lamp B", lamps.transform) });
 
             var coins = new GameObject("Coins");
             var coinLives = new S_ObjLife[2];
             for (int i = 0; i < coinLives.Length; i++)
-                coinLives[i] = AddObjLife(SavableObject("Coin " + (i + 1), coins.transform), "Coin " + (i + 1), "", true, beforeCollect, beforeSpread);
+                coinLives[i] = AddObjLife(ShownObject("Coin " + (i + 1), coins.transform), "Coin " + (i + 1), "", true, beforeCollect, beforeSpread);
             Engine.SetField(AddSavable<S_ObjActivityMulti>(coins, "Coins.Activity"), "entities", coinLives);
 
             var barrel = Engine.CreatePrefab("Barrel");
@@ -81,7 +81,7 @@ namespace Host
         }
 
         /// <summary>An object with a text that shows its name, so `show` lists it while it is active.</summary>
-        static GameObject SavableObject(string name, Transform parent)
+        static GameObject ShownObject(string name, Transform parent)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent);
