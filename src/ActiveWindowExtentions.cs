@@ -16,9 +16,6 @@ public static class ActiveWindowExtentions
     private static extern uint GetWindowThreadProcessId(System.IntPtr hWnd, out uint lpdwProcessId);
 
     [DllImport("user32.dll")]
-    private static extern bool GetLastInputInfo(ref LASTINPUTINFO plii);
-
-    [DllImport("user32.dll")]
     private static extern System.IntPtr GetActiveWindow();
 
     [DllImport("user32.dll")]
@@ -56,12 +53,6 @@ public static class ActiveWindowExtentions
     private const int WS_CAPTION = 0x00C00000;
     private const uint WM_NCLBUTTONDOWN = 0x00A1;
     private const int HTCAPTION = 2;
-
-    private struct LASTINPUTINFO
-    {
-        public uint cbSize;
-        public uint dwTime;
-    }
 
     private struct RECT
     {
@@ -102,10 +93,8 @@ public static class ActiveWindowExtentions
     /// </summary>
     public static uint GetLastIdleDur()
     {
-        LASTINPUTINFO lii = new LASTINPUTINFO();
-        lii.cbSize = (uint)Marshal.SizeOf(lii);
-        if (!GetLastInputInfo(ref lii)) return 0;
-        return (uint)System.Environment.TickCount - lii.dwTime;
+        var lastInput = new InputTrackingExample.AllInputSources().GetLastInputTime();
+        return (uint)System.Math.Max(0, (System.DateTime.Now - lastInput).TotalMilliseconds);
     }
 
     public static void SetTopMost(System.IntPtr hWnd)
