@@ -27,11 +27,11 @@ namespace Host
             switch (parts[0])
             {
                 case "click":
-                    output = Click(rest);
+                    output = Logged(() => Click(rest));
                     break;
                 case "type":
                     var p = rest.Split(' ', 2);
-                    output = Type(p[0], p.Length > 1 ? p[1] : "");
+                    output = Logged(() => Type(p[0], p.Length > 1 ? p[1] : ""));
                     break;
                 case "key":
                     if (!Enum.TryParse<KeyCode>(rest, true, out var key)) return $"Unknown key '{rest}'.";
@@ -55,6 +55,17 @@ namespace Host
             }
             if (!Engine.QuitRequested) Engine.Step(FrameTime);
             return output;
+        }
+
+        /// <summary>Runs a click or a typing as the event system does: a handler's exception is logged and the program goes on.</summary>
+        static string Logged(Func<string> command)
+        {
+            try { return command(); }
+            catch (Exception e)
+            {
+                Debug.LogException(e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e);
+                return null;
+            }
         }
 
         /// <summary>The active objects of the loaded scenes, in hierarchy order.</summary>

@@ -19,9 +19,10 @@ namespace InputTrackingExample
 
             GetLastInputInfo(ref lii);
 
-            // Both counters are milliseconds since boot. For example, TickCount 10000 and dwTime
-            // 7500 give an input 2.5 s ago.
-            return System.DateTime.Now.AddMilliseconds(-(System.Environment.TickCount - lii.dwTime));
+            // Both counters are milliseconds since boot in 32 bits that wrap, so their difference is
+            // taken in that unsigned arithmetic. For example, TickCount 10000 and dwTime 7500 give an
+            // input 2.5 s ago, and so do TickCount 1000 and dwTime 4294965796 (before the wrap).
+            return System.DateTime.Now.AddMilliseconds(-(double)unchecked((uint)System.Environment.TickCount - lii.dwTime));
         }
         
         internal struct LASTINPUTINFO
