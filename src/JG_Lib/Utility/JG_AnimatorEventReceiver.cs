@@ -51,6 +51,7 @@ namespace JG_Lib.Utility
             {
                 return;
             }
+            collector = null;
             // While inactive it only swaps the reference; OnEnable connects later. Disconnecting
             // first stops handlers from staying attached to the old animator.
             if (!gameObject.activeInHierarchy)
