@@ -67,9 +67,9 @@ namespace Game.Tests
                 ("collisionEffect", spark), ("effectsSpawnPoint", bolt.transform), ("makeEffectOnHoming", true), ("attachCollisionEffect", true), ("timeBeforeFreeing", 0.5f));
 
             GameObject dummy = null, crate = null, bird = null;
-            Arrow lob = null;
+            Arrow lob = null, flare = null;
             Arrow2D dart = null;
-            var split = new UnityEvent();
+            UnityEvent split = new UnityEvent(), halfway = new UnityEvent();
             Engine.Build(() =>
             {
                 new GameObject("Pools").AddComponent<PoolsManager>();
@@ -82,6 +82,9 @@ namespace Game.Tests
                 lob = Arrow3D(Go("Lob", new Vector3(0, 0, 6)), ("moveMode", AbsArrow.MoveMode.TravelInArc));
                 Add<ArrowProgressor>(lob.gameObject, ("travelPToEvents", new List<ArrowProgressor.FToEvent> { new ArrowProgressor.FToEvent { e = split } }));
                 Add<ArrowSubObjCreator>(lob.gameObject, ("obj", shard));
+                // A flare shot at a point, which tells when it is halfway there.
+                flare = Arrow3D(Go("Flare", new Vector3(0, 0, -6)), ("travelSpeed", 5f));
+                Add<ArrowProgressor>(flare.gameObject, ("travelPToEvents", new List<ArrowProgressor.FToEvent> { new ArrowProgressor.FToEvent { e = halfway } }));
                 // A 2D dart that flies along its right axis, turning after the bird.
                 var d = Go("Dart", Vector3.zero);
                 Add<Rigidbody2D>(d, ("m_GravityScale", 0f));
@@ -92,6 +95,7 @@ namespace Game.Tests
             split.AddListener(lob.GetComponent<ArrowSubObjCreator>().CreateSubObj);
             Engine.Step(1 / 60f);
             var log = new List<string>();
+            halfway.AddListener(() => log.Add("Flare halfway at " + Mathf.Round(flare.transform.position.x)));
             var b = PoolsManager.S_GetPoolable<Arrow>(bolt, Vector3.zero);
             foreach (var a in new AbsArrow[] { b, dart })
             {
@@ -102,6 +106,7 @@ namespace Game.Tests
             b.Setup(dummy.transform);
             lob.Setup(crate.transform);
             dart.Setup(bird.transform);
+            flare.Setup(new Vector3(10, 0, -6));
             Engine.Run(0.4f);
             Assert.True(b.transform.Find("Trail").gameObject.activeSelf);
             Assert.True(lob.transform.position.y > 2.5f);
@@ -114,11 +119,11 @@ namespace Game.Tests
             Assert.True(Vector3.Angle(crate.transform.position - made.position, made.forward) < 1);
 
             Engine.Run(1f);
-            Assert.Equal(new[] { "Dart homing" }, log);
+            Assert.Equal(new[] { "Flare halfway at 5", "Dart homing" }, log);
             Assert.InRange(dart.transform.position.x, 3f, 5f);
             Assert.Equal(new Vector3(8.5f, 0, 0).ToString(), b.transform.position.ToString());
             Engine.Run(0.8f);
-            Assert.Equal(new[] { "Dart homing", "Bolt(Clone) basic", "Bolt(Clone) homing" }, log);
+            Assert.Equal(new[] { "Flare halfway at 5", "Dart homing", "Bolt(Clone) basic", "Bolt(Clone) homing" }, log);
             Assert.False(b.transform.Find("Trail").gameObject.activeSelf);
             var hit = GameObject.Find("Spark(Clone)").transform;
             Assert.True(Vector3.Distance(b.transform.position, hit.position) < 1e-4f);

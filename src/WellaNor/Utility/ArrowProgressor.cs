@@ -106,7 +106,7 @@ namespace WellaNor.Utility
         //
         private void OnSetup(GameObject arrowObj)
         {
-            aimPos = arrow.GetActualRefTarget.position;
+            aimPos = arrow.GetActualRefTarget ? arrow.GetActualRefTarget.position : arrow.OnSetupAimPos;
 
             // The start position is sampled only when the delayed call runs, so progress counts
             // from there. Update stays idle until then.
