@@ -133,12 +133,15 @@ namespace Game.Tests
             Engine.Run(0.5f);
             Assert.False(b.gameObject.activeSelf);
 
-            // Handed out again, the same bolt flies again with its trail on.
-            Assert.Same(b, PoolsManager.S_GetPoolable<Arrow>(bolt, new Vector3(10, 0, -5)));
-            b.Setup(dummy.transform);
+            // Handed out again, the same bolt flies again with its trail on; its spark sticks to
+            // the crate, which has no body pieces.
+            Assert.Same(b, PoolsManager.S_GetPoolable<Arrow>(bolt, new Vector3(8, 0, 1)));
+            b.Setup(crate.transform);
             Engine.Run(0.5f);
             Assert.True(b.transform.Find("Trail").gameObject.activeSelf);
-            Assert.Equal(new Vector3(10, 0, -2.5f).ToString(), b.transform.position.ToString());
+            Assert.Equal(new Vector3(8, 0, 3.5f).ToString(), b.transform.position.ToString());
+            Engine.Run(0.6f);
+            Assert.NotNull(crate.transform.Find("Spark(Clone)"));
             Assert.Empty(Engine.Errors);
         }
     }

@@ -94,9 +94,8 @@ namespace WellaNor.Utility
             effect.transform.rotation = effectsSpawnPoint.rotation;
             if (attachCollisionEffect)
             {
-                // Needs a target transform with a CharaBodyPiece below it; an arrow set up with
-                // only a position has neither.
-                Transform bodyPiece = arrow.GetActualRefTarget.GetComponentInChildren<CharaBodyPiece>().GetPiece(attachPosition, customAttachPosition);
+                // Needs a target transform, which an arrow set up with only a position lacks.
+                Transform bodyPiece = CharaBodyPiece.GetPieceFrom(arrow.GetActualRefTarget, attachPosition, customAttachPosition);
 
                 Transform bodyPieceTrans = bodyPiece != null ? bodyPiece.transform : arrow.GetActualRefTarget;
                 effect.transform.SetParent(bodyPieceTrans);
