@@ -32,6 +32,7 @@ namespace JG_Lib.Interaction_System
             if (!fader)
             {
                 Debug.LogWarning("for InteractableIndicator to work properly, at least one canvas group must be added to " + name, gameObject);
+                return;
             }
 
 
