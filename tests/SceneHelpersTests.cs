@@ -231,7 +231,7 @@ namespace Game.Tests
 
                 var crateGo = Go("Crate");
                 crate = Add<MeshRenderer>(crateGo, ("m_Materials", new[] { new Material(Shader.Find("Standard")) }));
-                tint = Add<MatColorController>(crateGo, ("mr", crate), ("highColor", Color.red));
+                tint = Add<MatColorController>(crateGo, ("mr", crate), ("highColor", Color.red), ("customLowColor", Color.blue), ("applyCustomLowOnStart", true));
                 var ghostGo = Go("Ghost");
                 ghostMat = new Material(Shader.Find("Toon"));
                 ghost = Add<FadeHolder>(ghostGo);
@@ -259,12 +259,14 @@ namespace Game.Tests
             bool faded = false;
             outro.PlayCollection(() => faded = true);
             lights.TurnOff();
+            tint.TurnOff();
             sprite.transform.parent.position = new Vector3(0, -2, 0);
             Engine.Run(0.2f);
             Assert.Equal((true, false), (overlay.alpha < 1, faded));
             Engine.Run(0.4f);
             Assert.Equal((0f, true, true), (overlay.alpha, fader.IsHidden, faded));
             Assert.Equal(0f, lamp.intensity);
+            Assert.Equal(Color.blue, crate.sharedMaterials[0].color);
             Assert.Equal(200, sprite.sortingOrder);
         }
 

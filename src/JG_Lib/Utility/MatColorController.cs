@@ -38,14 +38,14 @@ namespace JG_Lib.Utility{
                 Debug.LogWarning("Missing Renderer returning "+name,gameObject);
                 return;
             }
-            // Captured before mr.materials swaps the renderer onto instance copies, so TurnOff can
-            // put the original assets back.
-            oriMats = mr.sharedMaterials;
             if(applyCustomLowOnStart && canUseColorProp){
                 // After this access sharedMaterials returns the instances, so lowColor below reads
                 // customLowColor.
                 mr.materials[0].SetColor(colorInMat,customLowColor);
             }
+            // Captured after the custom low colour is applied, so TurnOff puts back the original
+            // assets, or the copies in that colour.
+            oriMats = mr.sharedMaterials;
             if(canUseColorProp){
                 lowColor = mr.sharedMaterials[0].GetColor(colorInMat);
             }
@@ -89,7 +89,7 @@ namespace JG_Lib.Utility{
             return dur;
         }
         /// <summary>
-        /// Fades to the colour captured in Awake, then restores the original shared materials.
+        /// Fades to the colour captured in Awake, then restores the shared materials captured there.
         /// </summary>
         public float TurnOff(float dur){
             this.dur = dur;
