@@ -10,6 +10,7 @@ using UnityEngine.AI;
 using UnityEngine.Events;
 using WellaNor.Characters;
 using WellaNor.Interaction_System;
+using WellaNor.Utility;
 using Xunit;
 
 namespace Game.Tests
@@ -141,7 +142,18 @@ namespace Game.Tests
         [Fact]
         public void UnitSleepsWakesGetsHurtAndDies()
         {
-            var unit = BuildUnit(startSleeping: true);
+            MeshRenderer cape = null;
+            var unit = BuildUnit(startSleeping: true, u =>
+            {
+                // Toon outlines, 1 wide on the body and 0.6 on a cape, that its fades take down and back.
+                u.transform.Find("Model").GetComponent<Renderer>().sharedMaterials[0].SetFloat("_OutlineWidth", 1);
+                cape = new GameObject("Cape").AddComponent<MeshRenderer>();
+                cape.transform.SetParent(u.transform);
+                cape.sharedMaterials = new[] { new Material((Shader)null) };
+                cape.sharedMaterials[0].SetFloat("_OutlineWidth", 0.6f);
+                u.GetComponent<ExtTransperable>().GetRends.Add(cape);
+                u.gameObject.AddComponent<TransperableToonHelper>();
+            });
             var model = unit.transform.Find("Model").GetComponent<Renderer>();
             int slept = 0, woke = 0, died = 0;
             var onSleep = unit.GetComponent<AIOnSleepChanged>();
@@ -164,6 +176,8 @@ namespace Game.Tests
             Assert.True(unit.GetComponent<Collider>().enabled);
             Assert.True(model.enabled);
             Assert.Equal(1f, model.material.color.a, 3);
+            Assert.Equal((1f, 1f, 0.6f, 0f), (model.material.GetFloat("_OutlineWidth"), model.material.GetFloat("_N_F_O"),
+                cape.material.GetFloat("_OutlineWidth"), cape.material.GetFloat("_N_F_O")));
             Assert.Equal(1, woke);
 
             unit.GoToSleep();

@@ -100,15 +100,14 @@ public class TransperableToonHelper : MonoBehaviour
             foreach (var outMat in allOutsOfRend)
             {
                float start = startOutlines[r][outMat.Key];
-               if (Math.Abs(to - -1) < Mathf.Epsilon)
-                  to = start;
+               float leTo = Math.Abs(to - -1) < Mathf.Epsilon ? start : to;
                // Renderer.materials gives per-renderer instances, so the shared material assets
                // keep their values.
-               r.materials[outMat.Key].SetFloat(outLine, to);
+               r.materials[outMat.Key].SetFloat(outLine, leTo);
 
                // The outline flag and the "Always" pass are on only when the width is exactly 1.
-               r.materials[outMat.Key].SetFloat("_N_F_O", IsOutlineEnabled(to));
-               r.materials[outMat.Key].SetShaderPassEnabled("Always", Mathf.Approximately(to, 1));
+               r.materials[outMat.Key].SetFloat("_N_F_O", IsOutlineEnabled(leTo));
+               r.materials[outMat.Key].SetShaderPassEnabled("Always", Mathf.Approximately(leTo, 1));
             }
          }
 
@@ -127,13 +126,10 @@ public class TransperableToonHelper : MonoBehaviour
                foreach (var outMat in allOutsOfRend)
                {
                   float start = startOutlines[r][outMat.Key];
-                  if (Mathf.Abs(from - -1) < Mathf.Epsilon)
-                     from = start;
-                  if (Math.Abs(to - -1) < Mathf.Epsilon)
-                     to = start;
+                  float leFrom = Mathf.Abs(from - -1) < Mathf.Epsilon ? start : from;
+                  float leTo = Math.Abs(to - -1) < Mathf.Epsilon ? start : to;
                   if (Mathf.Approximately(r.materials[outMat.Key].GetFloat("_N_F_O"), 1.0f))
                   {
-                     float leFrom = from, leTo = to;
                      float lerpedValue = Mathf.Lerp(leFrom, leTo, lerper);
                      r.materials[outMat.Key].SetFloat(outLine, lerpedValue);
                   }
@@ -141,11 +137,11 @@ public class TransperableToonHelper : MonoBehaviour
                   // Past 65% of the tween, a target of at least 0.5 switches the outline on and a
                   // lower target switches it off. For example, a target of 0.2 turns it off late
                   // in the fade.
-                  if (to >= 0.5f && lerper > 0.65f && Mathf.Approximately(r.materials[outMat.Key].GetFloat("_N_F_O"), 0))
+                  if (leTo >= 0.5f && lerper > 0.65f && Mathf.Approximately(r.materials[outMat.Key].GetFloat("_N_F_O"), 0))
                   {
                      r.materials[outMat.Key].SetFloat("_N_F_O", 1);
                      r.materials[outMat.Key].SetShaderPassEnabled("Always", true);
-                  }else if (to < 0.5f && lerper > 0.65f && Mathf.Approximately(r.materials[outMat.Key].GetFloat("_N_F_O"), 1))
+                  }else if (leTo < 0.5f && lerper > 0.65f && Mathf.Approximately(r.materials[outMat.Key].GetFloat("_N_F_O"), 1))
                   {
                      r.materials[outMat.Key].SetFloat("_N_F_O", 0);
                      r.materials[outMat.Key].SetShaderPassEnabled("Always", false);
@@ -161,8 +157,9 @@ public class TransperableToonHelper : MonoBehaviour
                foreach (var outMat in allOutsOfRend)
                {
                   // The end state uses the same exactly-1 rule as the instant path.
-                  r.materials[outMat.Key].SetFloat("_N_F_O", IsOutlineEnabled(to));
-                  r.materials[outMat.Key].SetShaderPassEnabled("Always", Mathf.Approximately(to, 1));
+                  float leTo = Math.Abs(to - -1) < Mathf.Epsilon ? outMat.Value : to;
+                  r.materials[outMat.Key].SetFloat("_N_F_O", IsOutlineEnabled(leTo));
+                  r.materials[outMat.Key].SetShaderPassEnabled("Always", Mathf.Approximately(leTo, 1));
                }
             }
          });
