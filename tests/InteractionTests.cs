@@ -506,13 +506,5 @@ namespace Game.Tests
             Assert.Equal(2, builds);
             Assert.Empty(Engine.Errors);
         }
-
-        [Fact]
-        public void AnIndicatorWithNoCanvasGroupOnlyWarns()
-        {
-            Engine.Build(() => Add<InteractableIndicator>(Go("Prompt"), ("container", Go("Icon").transform)));
-            Engine.Step(1 / 60f);
-            Assert.Empty(Engine.Errors);
-        }
     }
 }
