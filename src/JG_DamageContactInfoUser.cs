@@ -42,6 +42,14 @@ public class JG_DamageContactInfoUser : MonoBehaviour
 	{
 		lastContactInfo = new JG_DataFXContactInfoData(damager, damagerOwner, damagedObj, damageCaused, damagerPosAtContact, collisionPoint);
 	}
+	/// <summary>
+	/// Takes a damager's contact as its onContactHappened hands it; the damaged object is the one
+	/// with the health that was hit.
+	/// </summary>
+	public void RecieveDamageContactInfo(JG_DamagerInfo d)
+	{
+		RecieveDamageContactInfo(d.damager, d.owner, d.damageRecieverH.gameObject, d.damage, d.damager.transform.position, d.contactPoint);
+	}
 	public void RecieveDamageContactInfo(JG_DataFXContactInfoData contactInfo)
 	{
 		// Cloned so that later edits to the sender's instance do not change the stored copy.

@@ -138,12 +138,15 @@ namespace JG_Lib.Characters
 
 		
 
-		public void UpdateAttackType(int newAttackID)
+		/// <summary>
+		/// An unknown ID keeps the current attack type and returns false.
+		/// </summary>
+		public bool UpdateAttackType(int newAttackID)
 		{
 			AttackType newAttackType = attacks.Find(a => a.attackID == newAttackID);
-			if (newAttackType == null) Debug.LogWarning("No Attack Was Found :: " + newAttackID);
-			// A missing ID leaves currAttackType null, and later reads of it will throw.
+			if (newAttackType == null) { Debug.LogWarning("No Attack Was Found :: " + newAttackID); return false; }
 			currAttackType = newAttackType;
+			return true;
 		}
 
 		public void StartAttack(GameObject target)
@@ -170,7 +173,7 @@ namespace JG_Lib.Characters
 		}
 		public void StartAttack(GameObject target, int attackType, bool isLooped =false, float loopedAttackDur = 1)
 		{
-			UpdateAttackType(attackType);
+			if (!UpdateAttackType(attackType)) return;
 
 			foreach (var item in attacks)
 			{

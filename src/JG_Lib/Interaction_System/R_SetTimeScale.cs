@@ -19,14 +19,14 @@ namespace JG_Lib.Interaction_System
         {
             float startScale = Time.timeScale;
             
-            // Lerp clamps counter at 1, so timeScale lands exactly on targetScale and the loop
-            // ends.
+            // Once counter reaches 1 the scale is set to targetScale itself (the lerp can land a
+            // hair beside it), so the loop ends.
             while (Time.timeScale != targetScale)
             {
                 // Unscaled time keeps the ramp at real-time length as the scale nears zero: 0.25 s
                 // at 60 fps takes about 15 frames.
                 counter += Time.unscaledDeltaTime / changeDuration;
-                Time.timeScale = Mathf.Lerp(startScale,targetScale,counter);
+                Time.timeScale = counter >= 1 ? targetScale : Mathf.Lerp(startScale,targetScale,counter);
                 yield return null;
             }
 

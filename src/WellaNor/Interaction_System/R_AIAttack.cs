@@ -39,13 +39,11 @@ namespace WellaNor.Interaction_System
          // ends the reaction at once with isDone set.
          if( fighter == false || mover == false || controller.isDead == true) { isDone = true; yield break; }
 
-         // The controller is switched to the reaction-controlled state before the one-frame wait
-         // that ends the reaction.
+         // The controller is switched to the reaction-controlled state, then attacks once, or
+         // until it or its target is dead.
          controller.TransitionToState<AI_ReactionControlledState>();
-         Debug.LogWarning("Reimplement the R_AIAttack :: " + name, gameObject);
-
-
-         yield return 0;
+         do { yield return StartCoroutine(AttackLoop(mover, fighter)); }
+         while (commandType == CommandType.TillDead && !controller.isDead && !attackTarget.GetComponent<GW_Health>().isDead);
          isDone = true;
 		}
 
@@ -59,7 +57,6 @@ namespace WellaNor.Interaction_System
          // unreachable.
          yield return StartCoroutine(MoveToTarget(mover));
 
-         Debug.LogWarning("Reimplement R_AIAttack :: " + name, gameObject);
          fighter.StartAttack(attackTarget);
 
          yield return new WaitUntil(() => fighter.IsAttacking == false);
