@@ -16,20 +16,17 @@ namespace Game.Tests
     {
         // ---------------- the scene's pieces ----------------
 
-        /// <summary>The level's enemy (UnitsTests.BuildUnit) walking on a NavMeshAgent, awake in
-        /// its patrol, with an attack state.</summary>
+        /// <summary>The level's enemy (UnitsTests.BuildUnit) walking on a NavMeshAgent.</summary>
         static AIUnit Unit(string name, Vector3 at, System.Action<AIUnit> scene = null) =>
             UnitsTests.BuildUnit(scene: u =>
             {
                 u.name = name;
                 u.transform.position = at;
                 var anim = u.GetComponent<Animator>();
-                foreach (var p in new[] { "IsMoving", "IsStrafing", "IsInRandomIdle" }) anim.AddParameter(p, AnimatorControllerParameterType.Bool);
+                foreach (var p in new[] { "IsMoving", "IsStrafing", "IsInRandomIdle", "IsAttacking" }) anim.AddParameter(p, AnimatorControllerParameterType.Bool);
                 foreach (var p in new[] { "MovementType", "MoveSpeedMulti" }) anim.AddParameter(p, AnimatorControllerParameterType.Float);
-                anim.AddParameter("RandomIdleAnim", AnimatorControllerParameterType.Int);
+                foreach (var p in new[] { "RandomIdleAnim", "AttackType" }) anim.AddParameter(p, AnimatorControllerParameterType.Int);
                 u.gameObject.AddComponent<AgentMover>();
-                u.transform.Find("States").gameObject.AddComponent<StrikeState>();
-                u.defStatesCol.WakeUpState.state = u.GetComponentInChildren<PatrolState>();
                 scene?.Invoke(u);
             });
 
@@ -85,6 +82,22 @@ namespace Game.Tests
 
         static int? MaxAttacks(UnitBody u) => u.data.GetInt(UnitStateDataVars.Group_MaxAttacksCount, out int n) ? n : null;
 
+        /// <summary>A unit that fights: a fighter, and one action in its awake state, the game's
+        /// attack, from the behaviours database that the level collects. The level holds it from
+        /// thinking until the fight starts.</summary>
+        static void Attacker(AIUnit u)
+        {
+            u.gameObject.AddComponent<Fighter>();
+            var db = ScriptableObject.CreateInstance<AIBehaviorsDatabase>();
+            db.CollectInstances();
+            u.GetComponentInChildren<AIBehaviorsState>().actions = new AIStateActionsCollection
+            {
+                db = db,
+                actions = { new AIStateAction("Attack", 10) { behaviorTypeName = nameof(AIAttackBehavior) } },
+            };
+            u.SetExtCanThink(false);
+        }
+
         // ---------------- one test per job ----------------
 
         [Fact]
@@ -93,27 +106,28 @@ namespace Game.Tests
             var brute = ScriptableObject.CreateInstance<CharaType>();
             var player = Player(Vector3.zero);
             var group = Group(brute);
-            var near = Unit("Near", V(2, 0));
-            var far = Unit("Far", V(6, 0), u => Engine.SetField(u.gameObject.AddComponent<JG_CharacterController>(), "charaType", brute));
+            var near = Unit("Near", V(2, 0), Attacker);
+            var far = Unit("Far", V(6, 0), u => { Attacker(u); Engine.SetField(u.gameObject.AddComponent<JG_CharacterController>(), "charaType", brute); });
             Engine.Run(0.2f);
 
             Assert.Equal(new[] { near, far }, group.GetProcessableEnemies.OrderBy(u => u.name == "Far"));
             Assert.Equal((1, 3), (MaxAttacks(near), MaxAttacks(far)));
             Assert.Equal(("grumpy", "angry"), (near.data.GetString("mood"), far.data.GetString("mood")));
 
-            near.TransitionToState<StrikeState>();
-            far.TransitionToState<StrikeState>();
-            Engine.Step(1 / 60f);
-            Assert.Equal((typeof(StrikeState), typeof(PatrolState)), (near.GetCurrStateObj.GetType(), far.GetCurrStateObj.GetType()));
+            // The fight starts: both would attack, but only the nearest runs at the player and strikes.
+            near.SetExtCanThink(true);
+            far.SetExtCanThink(true);
+            Engine.Run(2f);
+            Assert.True(near.GetComponent<Fighter>().IsAttacking);
+            Assert.Equal((false, V(6, 0)), (far.GetComponent<Fighter>().IsAttacking, far.transform.position));
             var table = group.GetComponent<JG_AIGroupControllerBaseViewer>().GetUnitsToGroupTable;
             Assert.Equal(new UnitBody[] { near }, table[GroupBehaviorType.Attack]);
             Assert.Equal(new UnitBody[] { far }, table[GroupBehaviorType.Neutral]);
 
             // The player walks over to the far one, which may now attack.
             player.transform.position = V(8, 0);
-            Engine.Step(1 / 60f);
-            far.TransitionToState<StrikeState>();
-            Assert.IsType<StrikeState>(far.GetCurrStateObj);
+            Engine.Run(2f);
+            Assert.True(far.GetComponent<Fighter>().IsAttacking);
 
             // One dies: the last one is no longer coordinated and gets its own data back.
             near.Die();
@@ -455,11 +469,5 @@ namespace Game.Tests
             mover.MoveTo(path.GetActiveWayPoint().Point);
         }
         public override void OnExit() { }
-    }
-
-    /// <summary>A state of the game's kind that attacks.</summary>
-    public class StrikeState : IdleOnlyState
-    {
-        public override GroupBehaviorType behaviorType => GroupBehaviorType.Attack;
     }
 }

@@ -20,7 +20,8 @@ namespace Game.Tests
 
         /// <summary>An enemy as a level's scene holds it: the animator controller it was made with,
         /// health, hurt handling, data, sleep helpers, a custom action, and its states on a States
-        /// child, with the scene's Sleep, Hurt and Death states in the default-state slots.</summary>
+        /// child (the game's awake state among them), with the scene's Sleep, Hurt and Death states
+        /// in the default-state slots.</summary>
         internal static AIUnit BuildUnit(bool startSleeping = false, System.Action<AIUnit> scene = null)
         {
             AIUnit unit = null;
@@ -55,12 +56,8 @@ namespace Game.Tests
                 var hurt = Named("Hurt");
                 var death = Named("Death");
                 states.AddComponent<AI_ReactionControlledState>();
-                states.AddComponent<PatrolState>().actions = new AIStateActionsCollection
-                {
-                    db = Database(),
-                    selectionMethod = AIStateActionsCollection.SelectionMethod.Highest,
-                    actions = { Action("Look Around", 30), Action("Pace", 10) },
-                };
+                states.AddComponent<AIBehaviorsState>();
+                states.AddComponent<MoodState>();
 
                 var onSleep = go.AddComponent<AIOnSleepChanged>();
                 var helper = go.AddComponent<AI_ExtTransperableSleepHelper>();
@@ -110,18 +107,6 @@ namespace Game.Tests
             return t;
         }
 
-        /// <summary>The behaviours database asset, listing Step by the assembly-qualified name
-        /// that Type.GetType resolves; an action names its behaviour the same way.</summary>
-        static AIBehaviorsDatabase Database()
-        {
-            var db = ScriptableObject.CreateInstance<AIBehaviorsDatabase>();
-            db.typesNames.Add(typeof(Step).AssemblyQualifiedName);
-            return db;
-        }
-
-        static AIStateAction Action(string key, int weight) =>
-            new AIStateAction(key, weight) { behaviorTypeName = typeof(Step).AssemblyQualifiedName };
-
         /// <summary>A hit the way JG_Damager lands it: the contact first, then the damage.</summary>
         static void Hit(AIUnit unit, int damage)
         {
@@ -158,7 +143,7 @@ namespace Game.Tests
 
             unit.WakeUp();
             Engine.Run(1f);
-            Assert.IsType<AI_ReactionControlledState>(unit.GetCurrStateObj);
+            Assert.IsType<AIBehaviorsState>(unit.GetCurrStateObj);
             Assert.Equal("Idle", Anim(unit));
             Assert.True(unit.isAwake);
             Assert.True(unit.GetComponent<Collider>().enabled);
@@ -178,7 +163,7 @@ namespace Game.Tests
             Assert.Equal("Hurt", Anim(unit));
             Assert.True(unit.IsHurting);
             Engine.Run(0.6f);
-            Assert.IsType<AI_ReactionControlledState>(unit.GetCurrStateObj);
+            Assert.IsType<AIBehaviorsState>(unit.GetCurrStateObj);
             Assert.False(unit.IsHurting);
             Assert.Equal(2f, unit.GetCurrHealth());
 
@@ -192,29 +177,53 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UnitDataHoldsItsStatesVariablesRunsWeightedBehavioursAndSwapsProfiles()
+        public void AUnitWithNoStatesOfItsOwnSleepsTillWokenLeavesItsHurtAndStaysDead()
+        {
+            var unit = BuildUnit(startSleeping: true, u =>
+            {
+                Object.DestroyImmediate(u.transform.Find("States").gameObject);
+                u.defStatesCol = new ComplexStatesCollection();
+            });
+            Engine.Run(0.5f);
+            Assert.IsType<IdleOnlyState>(unit.GetCurrStateObj);
+
+            unit.WakeUp();
+            Engine.Run(0.1f);
+            Assert.IsType<AIBehaviorsState>(unit.GetCurrStateObj);
+            Assert.False(unit.isIdleOnly); // what a group asks of a unit before it takes it in
+
+            Hit(unit, 1);
+            Engine.Step(1 / 60f);
+            Assert.IsType<AIHurtState>(unit.GetCurrStateObj);
+            Engine.Run(0.6f);
+            Assert.IsType<AIBehaviorsState>(unit.GetCurrStateObj);
+
+            Hit(unit, 5);
+            Engine.Run(0.5f);
+            Assert.IsType<AIDeathState>(unit.GetCurrStateObj);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void UnitDataHoldsItsStatesVariablesAndSwapsProfiles()
         {
             var unit = BuildUnit();
-            var patrol = unit.GetState<PatrolState>();
+            var moody = unit.GetState<MoodState>();
             Engine.Run(0.1f);
 
             // The states' definitions became the unit's data; the scene's own value is kept.
-            Assert.Equal("grumpy", (string)patrol.mood);
-            Assert.True(unit.data.HasVar(UnitStateDataVars.remainingAttacksCountKEY));
-
-            unit.TransitionToState<PatrolState>();
-            Engine.Run(5 / 60f);
-            Assert.Equal(new[] { "Look Around", "Look Around", "Look Around" }, patrol.ran);
+            Assert.Equal("grumpy", (string)moody.mood);
+            Assert.True(unit.data.HasVar("actions") && unit.data.HasVar(UnitStateDataVars.remainingAttacksCountKEY));
 
             // A profile replaces the data with its own copy; the awake data comes back after.
             var profile = ScriptableObject.CreateInstance<AIDataObjectSO>();
             profile.data.SetString("mood", "angry");
             unit.data.UpdateData(profile);
-            Assert.Equal("angry", (string)patrol.mood);
+            Assert.Equal("angry", (string)moody.mood);
             unit.data.SetString("mood", "furious");
             Assert.Equal("angry", profile.data.GetString("mood"));
             unit.data.RestoreDataToAwakeState();
-            Assert.Equal("grumpy", (string)patrol.mood);
+            Assert.Equal("grumpy", (string)moody.mood);
         }
 
         [Fact]
@@ -269,13 +278,11 @@ namespace Game.Tests
                 InteractionTests.Add<R_ChangeCharaState>(go, ("controllers", new UnitBody3D[] { a, b }),
                     ("state", a.GetState<AI_ReactionControlledState>()), ("transitionDelay", 0.3f));
                 InteractionTests.Add<R_AIMove>(go, ("moveCommand", 0 /* its private MoveCommand.Paralell */), ("movementData", new List<R_AIMove.UnitToPosPair> {
-                    new R_AIMove.UnitToPosPair { controller = a, moveTarget = spotB, stateOnDoneMoving = a.GetState<PatrolState>() },
+                    new R_AIMove.UnitToPosPair { controller = a, moveTarget = spotB, stateOnDoneMoving = a.GetState<AIBehaviorsState>() },
                     new R_AIMove.UnitToPosPair { controller = b, moveTarget = spotA } }));
                 InteractionTests.Add<R_AIControl>(go, ("units", new List<UnitBody> { a }), ("control", new AIGeneralControl { mode = AIGeneralControl.Mode.Activity }));
             });
             Engine.Run(0.1f);
-            a.TransitionToState<PatrolState>();
-            b.TransitionToState<PatrolState>();
             bool done = false;
             chain.PlayCollection(() => done = true);
             void Until(System.Func<bool> met) { for (int i = 0; i < 900 && !met(); i++) Engine.Step(1 / 60f); Assert.True(met()); }
@@ -286,24 +293,24 @@ namespace Game.Tests
             Engine.Run(1f);
             Assert.True(Led(a) && a.transform.position.x > 1);
             Assert.Equal(Vector3.zero, b.transform.position);
-            Assert.IsType<PatrolState>(b.GetCurrStateObj);
+            Assert.IsType<AIBehaviorsState>(b.GetCurrStateObj);
             Until(() => b.transform.position != Vector3.zero);
             Assert.True(At(a, spotA) && Quaternion.Angle(a.transform.rotation, spotA.rotation) <= 3);
-            Assert.IsType<PatrolState>(a.GetCurrStateObj);
+            Assert.IsType<AIBehaviorsState>(a.GetCurrStateObj);
             Assert.True(Led(b));
 
             // Idle: a is held for half a second, b (a negative time) is left alone.
             Until(() => Led(a));
             Assert.True(At(b, spotB));
-            Assert.IsType<PatrolState>(b.GetCurrStateObj);
+            Assert.IsType<AIBehaviorsState>(b.GetCurrStateObj);
             Engine.Run(0.45f);
             Assert.True(Led(a));
             Engine.Run(0.1f);
-            Assert.IsType<PatrolState>(a.GetCurrStateObj);
+            Assert.IsType<AIBehaviorsState>(a.GetCurrStateObj);
 
             // The state change comes after its delay, to both.
             Engine.Run(0.2f);
-            Assert.IsType<PatrolState>(b.GetCurrStateObj);
+            Assert.IsType<AIBehaviorsState>(b.GetCurrStateObj);
             Engine.Run(0.15f);
             Assert.True(Led(a) && Led(b));
 
@@ -312,7 +319,7 @@ namespace Game.Tests
             Assert.False(At(a, spotA) || At(b, spotB));
             Until(() => done);
             Assert.True(At(a, spotB) && At(b, spotA));
-            Assert.IsType<PatrolState>(a.GetCurrStateObj);
+            Assert.IsType<AIBehaviorsState>(a.GetCurrStateObj);
             Assert.True(Led(b));
             Assert.Equal((false, true), (a.CanThink, b.CanThink));
             Assert.Empty(Engine.Errors);
@@ -349,7 +356,7 @@ namespace Game.Tests
             var unit = BuildUnit();
             Engine.Run(0.1f);
             var sleep = unit.defStatesCol.SleepState.state;
-            var patrol = unit.GetState<PatrolState>();
+            var awake = unit.GetState<AIBehaviorsState>();
 
             unit.GetTransitionsMap.AddTransition(sleep, unit.defStatesCol.DeathState.state, unit, 1);
             unit.TransitionToState(sleep);
@@ -358,13 +365,13 @@ namespace Game.Tests
             Assert.Equal("Sleep", State(unit));
 
             var cutscene = new GameObject("Cutscene").AddComponent<ActionsScheduler>();
-            unit.GetTransitionsMap.AddTransition(patrol, sleep, cutscene);
-            unit.TransitionToState<PatrolState>();
+            unit.GetTransitionsMap.AddTransition(awake, sleep, cutscene);
+            unit.TransitionToState<AIBehaviorsState>();
             Assert.Equal("Sleep", State(unit));
             Object.Destroy(cutscene);
             Engine.Step(1 / 60f);
-            unit.TransitionToState<PatrolState>();
-            Assert.Same(patrol, unit.GetCurrStateObj);
+            unit.TransitionToState<AIBehaviorsState>();
+            Assert.Same(awake, unit.GetCurrStateObj);
         }
 
         [Fact]
@@ -408,7 +415,7 @@ namespace Game.Tests
             Engine.Run(0.6f);
             unit.HurtBreaksCurrState = false;
             Hit(unit, 0);
-            Assert.IsType<AI_ReactionControlledState>(unit.GetCurrStateObj);
+            Assert.IsType<AIBehaviorsState>(unit.GetCurrStateObj);
             Assert.Equal(1, hurts);
 
             unit.Die();
@@ -430,13 +437,13 @@ namespace Game.Tests
             Assert.False(unit.CanThink);
             Apply(AIGeneralControl.Mode.State);
             Assert.True(unit.CanThink);
-            Assert.IsType<AI_ReactionControlledState>(unit.GetCurrStateObj);
+            Assert.IsType<AIBehaviorsState>(unit.GetCurrStateObj);
             Apply(AIGeneralControl.Mode.Activity);
             Apply(AIGeneralControl.Mode.State, "Sleep");
             Assert.True(unit.CanThink);
             Assert.Equal("Sleep", State(unit));
-            Apply(AIGeneralControl.Mode.State, typeof(PatrolState).FullName);
-            Assert.IsType<PatrolState>(unit.GetCurrStateObj);
+            Apply(AIGeneralControl.Mode.State, typeof(AIBehaviorsState).FullName);
+            Assert.IsType<AIBehaviorsState>(unit.GetCurrStateObj);
         }
 
         [Fact]
@@ -477,26 +484,10 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>A state of the game's kind: its public definitions are the unit's data, and it
-    /// runs its actions as behaviours.</summary>
-    public class PatrolState : UnitState3D
+    /// <summary>A state with a definition of its own (the game's states define only their
+    /// actions): its public definitions are the unit's data.</summary>
+    public class MoodState : IdleOnlyState
     {
         public AIVarStringDef mood = "calm";
-        public AIActionsCollectionDef actions;
-        public List<string> ran = new List<string>();
-        AIStateBehaviorFSM fsm;
-        public override void OnEnter() => fsm = ((AIStateActionsCollection)actions).CreateFSM(this);
-        public override void OnUpdate() => fsm.OnUpdate();
-        public override void OnExit() => fsm.OnExit();
-    }
-
-    /// <summary>A behaviour that runs for two updates.</summary>
-    public class Step : AIStateBehavior<AIUnit, PatrolState>
-    {
-        int left;
-        protected override void I_OnEnter(AIUnit unit, PatrolState state) { left = 2; state.ran.Add(behaviorName); }
-        protected override void I_OnUpdate(AIUnit unit, PatrolState state) => left--;
-        protected override void I_OnExit(AIUnit unit, PatrolState state) { }
-        protected override bool I_IsRunning(AIUnit unit, PatrolState state) => left > 0;
     }
 }

@@ -5,8 +5,9 @@ namespace WellaNor.Characters
 {
     /// <summary>
     /// The game's unit: a UnitBody3D whose health is the GW_Health on its object (that health's
-    /// contacts hurt and kill it). By default it sleeps, hurts and dies in IdleOnlyState and is
-    /// awake in AI_ReactionControlledState; a scene assigns its own states in defStatesCol.
+    /// contacts hurt and kill it). By default it sleeps in IdleOnlyState, hurts in AIHurtState,
+    /// dies in AIDeathState and is awake in AIBehaviorsState; a scene assigns its own states in
+    /// defStatesCol.
     /// </summary>
     public class AIUnit : UnitBody3D
     {
@@ -26,10 +27,10 @@ namespace WellaNor.Characters
         public override float GetCurrHealth() => health.currentHealth;
         public override float GetMaxHealth() => health.MaxHealth;
 
-        protected override Type GetDefHurtState() => typeof(IdleOnlyState);
-        protected override Type GetDefDeathState() => typeof(IdleOnlyState);
+        protected override Type GetDefHurtState() => typeof(AIHurtState);
+        protected override Type GetDefDeathState() => typeof(AIDeathState);
         protected override Type GetDefSleepState() => typeof(IdleOnlyState);
-        protected override Type GetDefWakeUpState() => typeof(AI_ReactionControlledState);
-        protected override Type GetDefOutOfHurtState() => typeof(AI_ReactionControlledState);
+        protected override Type GetDefWakeUpState() => typeof(AIBehaviorsState);
+        protected override Type GetDefOutOfHurtState() => typeof(AIBehaviorsState);
     }
 }
