@@ -97,7 +97,7 @@ namespace Game.Tests
             var knight = ScriptableObject.CreateInstance<CharaType>();
             var archer = ScriptableObject.CreateInstance<CharaType>();
             var health = ScriptableObject.CreateInstance<CharaStatType>();
-            var sheet = Sheet((knight, health, new[] { 0f, 100, 120, 150 }), (archer, health, new[] { 0f, 60, 70 }));
+            var sheet = Sheet((knight, health, new[] { 100f, 120, 150 }), (archer, health, new[] { 60f, 70 }));
 
             Assert.Equal(120f, Stats(knight, sheet, 2).GetFloatStat(health));
             Assert.Equal(60f, Stats(archer, sheet, 1).GetFloatStat(health));
@@ -109,7 +109,7 @@ namespace Game.Tests
             var knight = ScriptableObject.CreateInstance<CharaType>();
             var health = ScriptableObject.CreateInstance<CharaStatType>();
             var speed = ScriptableObject.CreateInstance<CharaStatType>();
-            var sheet = Sheet((knight, health, new[] { 0f, 100, 120 }));
+            var sheet = Sheet((knight, health, new[] { 100f, 120 }));
 
             Assert.Equal(120f, Stats(knight, sheet, 99).GetFloatStat(health));
             Assert.Throws<KeyNotFoundException>(() => Stats(knight, sheet, 1).GetFloatStat(speed));

@@ -12,8 +12,8 @@ namespace JG_Lib.Stats
         public T[] valPerLevel = new T[0];
 
         /// <summary>
-        /// An empty array gives default(T). Otherwise the index is level clamped to 0 to Length-1:
-        /// level 5 with 3 entries reads index 2, and level 0 or below reads index 0.
+        /// An empty array gives default(T). Otherwise level n (from 1) reads index n-1, clamped to the
+        /// array: level 5 with 3 entries reads index 2, and level 1 or below reads index 0.
         /// </summary>
         public T GetVal(int level)
         {
@@ -24,15 +24,15 @@ namespace JG_Lib.Stats
 
             if (level < 1)
             {
-                level = 0;
+                level = 1;
             }
 
-            if (level >= valPerLevel.Length)
+            if (level > valPerLevel.Length)
             {
-                level = valPerLevel.Length - 1;
+                level = valPerLevel.Length;
             }
 
-            return valPerLevel[level];
+            return valPerLevel[level - 1];
         }
     }
 
