@@ -1,9 +1,6 @@
 using JG_Lib.Utility;
 using UnityEngine;
 
-/// <summary>
-/// Despite the 3D name, it tests Collider2D components against the group.
-/// </summary>
 public class PC_IsInTrigger3D : MonoBehaviour, IPluggableConditionSource
 {
     [SerializeField] private string description = "";
@@ -23,12 +20,12 @@ public class PC_IsInTrigger3D : MonoBehaviour, IPluggableConditionSource
             if (!group)
                 return false;
 
-            Collider2D[] colsOfObjToTest = null;
+            Collider[] colsOfObjToTest = null;
             // The scan flag chooses between child colliders and only the object's own colliders.
             if (scanChildrenOfObjToTest)
-                colsOfObjToTest = objToTest.GetComponentsInChildren<Collider2D>();
+                colsOfObjToTest = objToTest.GetComponentsInChildren<Collider>();
             else
-                colsOfObjToTest = objToTest.GetComponents<Collider2D>();
+                colsOfObjToTest = objToTest.GetComponents<Collider>();
 
 
             foreach (var colOfObjToTest in colsOfObjToTest)

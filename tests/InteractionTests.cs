@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Playables;
 using WellaNor.Interaction_System;
+using WellaNor.Utility;
 using Xunit;
 
 namespace Game.Tests
@@ -374,6 +375,30 @@ namespace Game.Tests
             col.PlayCollection();
             Engine.Run(0.1f);
             Assert.Equal(new[] { "and: no", "or: yes" }, fired);
+        }
+
+        [Fact]
+        public void AnIsInTriggerConditionHoldsWhileTheObjectsColliderIsInTheGroup()
+        {
+            GameObject ball = null;
+            PC_IsInTrigger3D inArea = null;
+            Engine.Build(() =>
+            {
+                var area = Go("Area");
+                Add<BoxCollider>(area, ("m_IsTrigger", true), ("m_Size", new Vector3(2, 2, 2)));
+                var zone = Add<TriggerDelegator>(area);
+                var group = Add<TriggerDelegatorsGroup>(area, ("delegatorsGroup", new List<TriggerDelegator> { zone }));
+                ball = Go("Ball");
+                ball.transform.position = new Vector3(5, 0, 0);
+                Add<SphereCollider>(ball);
+                Add<Rigidbody>(ball, ("m_IsKinematic", true));
+                inArea = Add<PC_IsInTrigger3D>(Go("Ball In Area"), ("group", group), ("objToTest", ball));
+            });
+            Engine.Run(0.1f);
+            Assert.False(inArea.CurrentState);
+            ball.transform.position = Vector3.zero;
+            Engine.Run(0.1f);
+            Assert.True(inArea.CurrentState);
         }
 
         [Fact]
