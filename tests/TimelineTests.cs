@@ -370,6 +370,51 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APausingClipLetsThePlayheadOnOnceResumedAndPausesAgainWhenEnteredAgain()
+        {
+            PlayableDirector director = null;
+            SpriteRenderer lamp = null;
+            Engine.Build(() =>
+            {
+                Go("Timelines").AddComponent<JG_TimelinesPauser>();
+                lamp = Sprite("Lamp");
+                var talk = Chain("Talk", g => Add<R_Wait>(g, ("waitTime", 0.3f)), g => Paint(g, lamp, Color.blue));
+                var logic = Go("Cutscene Logic");
+                Add<TimeMachineCondsCollection>(Go("Deal", logic), ("reactionColToWaitFor", talk));
+                var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+                Clip<WaitForInputClip>(timeline.CreateTrack<WaitForInputTrack>("Wait"), 0.5, 0.5, "behavior", WaitFor("Submit", true));
+                var machine = timeline.CreateTrack<TimeMachineTrack>("Time Machine");
+                MachineClip(machine, 1.5, 0.5, "Deal", Machine(TimeMachineBehavior.Command.Pause, "Deal"));
+                MachineClip(machine, 2.9, 0.1, "End", Machine(TimeMachineBehavior.Command.None));
+                director = Director(timeline);
+                director.SetGenericBinding(machine, logic);
+            });
+            Engine.Step(1 / 60f);
+            director.Play();
+            Engine.Run(0.6f);
+            Assert.Equal(PlayState.Paused, director.state);
+            Engine.SetAxis("Submit", 1);
+            Engine.Step(1 / 60f);
+            Engine.SetAxis("Submit", 0);
+            Engine.Run(0.6f);
+            Assert.InRange(director.time, 1.05, 1.2);
+            // The talk holds the playhead in "Deal" once, then it goes on without playing the talk again.
+            Engine.Run(0.5f);
+            Assert.Equal(PlayState.Paused, director.state);
+            Engine.Run(0.4f);
+            Assert.Equal(Color.blue, lamp.color);
+            lamp.color = Color.white;
+            Engine.Run(0.6f);
+            Assert.InRange(director.time, 2.05, 2.5);
+            Assert.Equal(Color.white, lamp.color);
+
+            director.time = 0.2;
+            Engine.Run(0.5f);
+            Assert.Equal(PlayState.Paused, director.state);
+            Assert.InRange(director.time, 0.49, 0.53);
+        }
+
+        [Fact]
         public void PlayTimeLineLoopsACutsceneByItsWrapModeAndStopsIt()
         {
             PlayableDirector director = null;

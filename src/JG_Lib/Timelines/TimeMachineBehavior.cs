@@ -102,7 +102,6 @@ namespace JG_Lib.Timelines
             // The resolver is the PlayableDirector running the graph; Pause and the time jumps
             // need it.
             director = playable.GetGraph().GetResolver() as PlayableDirector;
-            didPlay = false;
             // Marks entry so Exit mode only fires for a clip that was actually played into.
             wasEntered = true;
 
@@ -129,6 +128,11 @@ namespace JG_Lib.Timelines
         public override void OnBehaviourPause(Playable playable, FrameData info)
         {
             base.OnBehaviourPause(playable, info);
+            // Left while the director plays (not paused by it): the next entry plays again.
+            if (wasEntered && director.state == PlayState.Playing)
+            {
+                didPlay = false;
+            }
 
             if (playPoint == PlayPoint.Exit)
             {

@@ -21,7 +21,6 @@ namespace JG_Lib.Timelines
         public override void OnBehaviourPlay(Playable playable, FrameData info)
         {
             director = playable.GetGraph().GetResolver() as PlayableDirector;
-            didPlay = false;
         }
 
         public override void ProcessFrame(Playable playable, FrameData info, object playerData)
@@ -38,6 +37,11 @@ namespace JG_Lib.Timelines
         public override void OnBehaviourPause(Playable playable, FrameData info)
         {
             base.OnBehaviourPause(playable, info);
+            // Left while the director plays (not paused by it): the next entry pauses again.
+            if (director && director.state == PlayState.Playing)
+            {
+                didPlay = false;
+            }
             if (!playOnEnter)
             {
                 if (!didPlay)
@@ -50,7 +54,7 @@ namespace JG_Lib.Timelines
         private void DoPlay()
         {
             // Set before the play-mode check, so edit-mode scrubbing consumes the trigger until
-            // the clip is played again.
+            // the playhead leaves the clip.
             didPlay = true;
             if (!Application.isPlaying)
             {
