@@ -20,5 +20,13 @@ namespace Game.Tests
             Assert.False(again.HasVar("never written"));
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(DataPath, "Progress.sav")));
         }
+
+        [Fact]
+        public void WithNoProfileOrDefaultSimpleSaverTakesTheDefaults()
+        {
+            Assert.True(SimpleSaver.S_WriteVar("Progress", "level", 3));
+            Assert.Equal(3, SimpleSaver.S_ReadVar_T<int>("Progress", "level", 0));
+            Assert.Equal(0, new SimpleSaver("Progress", null).ReadVar_T<int>("never written"));
+        }
     }
 }

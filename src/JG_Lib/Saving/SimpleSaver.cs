@@ -37,7 +37,7 @@ public class SimpleSaver
         var mainObjAsDic = S_ReadDataFromFile(fileName, pathFinder);
         mainObjAsDic[key] =  val;
         WriteOperationResult d;
-        return FileSaver.WriteDataToFileObj(fileName, mainObjAsDic, pathFinder, out d);
+        return FileSaver.WriteDataToFileObj(fileName, mainObjAsDic, getFile(pathFinder), out d);
     }
     #endregion Pub Static
 
@@ -342,9 +342,7 @@ public class SimpleSaver
 
     public T ReadVar_T<T>(string key)
     {
-        // Passes a null default value, so a missing key with a non-nullable value type T fails on
-        // the cast.
-        return S_ReadVar_T<T>(CompoundFileName, key, null, file);
+        return S_ReadVar_T<T>(CompoundFileName, key, default(T), file);
     }
 
     public T ReadVar_T<T>(string key, T defVal)
