@@ -85,6 +85,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AProgressPopupTellsTheProgressWhileLockedAndAReactionWithNoIdEndsDone()
+        {
+            Programs.Start("game");
+            Commands.Execute("click Gem");
+            Assert.Equal("Gem Collector", Text("Popup Title"));
+            Assert.Equal("Collect three gems. (1/3)", Text("Popup Description"));
+            Assert.Same(Ach(Gems).LockedImage, GameObject.Find("Popup Icon").GetComponent<Image>().sprite);
+
+            var gem = GameObject.Find("Gem");
+            gem.GetComponent<R_AchievementsControl>().achievement = "";
+            Commands.Execute("click Gem");
+            Commands.Execute("wait 0.1");
+            Assert.False(gem.GetComponent<JG_Lib.Interaction_System.ReactionCollection>().IsRunning);
+            Assert.Equal("False/1", State(Gems));
+        }
+
+        [Fact]
         public void SteamGetsTheUnlocksAndTheSlotsAndGivesItsUnlocksBackOnTheNextStart()
         {
             Programs.Start("game");

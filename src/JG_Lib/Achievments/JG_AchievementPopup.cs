@@ -22,7 +22,7 @@ namespace JG_Lib.Achievments {
         }
 
         public void SetProgress(int progressCurrent, int progressTarget) {
-
+            Description.text += " (" + progressCurrent + "/" + progressTarget + ")";
         }
     }
 }

@@ -22,8 +22,8 @@ namespace JG_Lib.Achievments {
         private void OnEnable() {
 
             onUnlocked.Connect(OnAchievmentUnlocked);
-            // Progress changes use the same handler as unlocks, so they also show the unlocked
-            // image and the description.
+            // Progress changes use the same handler as unlocks; it shows the locked image and
+            // text while the achievement is locked.
             onChanged.Connect(OnAchievmentUnlocked);
         }
 
@@ -47,7 +47,9 @@ namespace JG_Lib.Achievments {
             popupsHead.ForceReCalculateUI();
             instance.transform.ForceReCalculateUI();
 
-            instance.Setup(achievement.UnlockedImage, achievement.Title, achievement.Description);
+            bool unlocked = achievement.UnlockedStatus;
+            instance.Setup(unlocked ? achievement.UnlockedImage : achievement.LockedImage, achievement.Title,
+                unlocked ? achievement.Description : achievement.LockedDescription);
 
             // The progress call is made only for Progress-type achievements.
             if (achievement.AchievementType == Achievments.AchievementTypes.Progress) {

@@ -26,8 +26,11 @@ namespace JG_Lib.Achievments {
 
         protected override IEnumerator Activate() {
 
-            // With an empty ID the coroutine ends before isDone is set.
-            if (string.IsNullOrEmpty(achievement)) yield break;
+            // With an empty ID nothing changes, and the reaction is done.
+            if (string.IsNullOrEmpty(achievement)) {
+                isDone = true;
+                yield break;
+            }
 
             switch (command) {
                 case Command.Unlock:
