@@ -75,6 +75,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AResetGivesTheDifficultyItsFirstOptionWithoutWarnings()
+        {
+            Start();
+            Get<Slider>("Difficulty").value = 2;
+            var warnings = new List<string>();
+            Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Warning) warnings.Add(text); };
+            SettingsSaver.instance.ResetToDefaults();
+            Assert.Equal(0, Get<Slider>("Difficulty").value);
+            Assert.Empty(warnings);
+        }
+
+        [Fact]
         public void ChoosingArabicLocalizesTheTextsAndTheirFonts()
         {
             Start();

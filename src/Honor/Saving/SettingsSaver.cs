@@ -150,6 +150,7 @@ namespace Honor.Saving
                 case Setting.AutoplayDelay: outVal = 0.1f; break;
                 // -1 stands for the "Uncapped" option in S_TargetFrameRate.
                 case Setting.TargetFrameRate: outVal = -1; break;
+                case Setting.Difficulty: outVal = 0; break;
                 default: outVal = s.GetDefVal(out bool found);
                     if (!found)
                     {
