@@ -79,7 +79,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClearerStripsPhysicsAndScriptsAndTheReplacerSwapsSharedMaterials()
+        public void ClearerStripsPhysicsAndScriptsAndTheReplacerSwapsSharedMaterialsAndBack()
         {
             var oldMat = new Material(Shader.Find("Standard")) { name = "Old" };
             var newMat = new Material(Shader.Find("Standard")) { name = "New" };
@@ -112,9 +112,10 @@ namespace Game.Tests
             replacer.newMats.Add(newMat);
             Assert.Equal(new[] { crate, rock }, replacer.ReplaceMaterials());
             Assert.Equal(new[] { other, newMat }, rock.GetComponent<MeshRenderer>().sharedMaterials);
-            replacer.SwapMaterials();
-            replacer.ReplaceMaterials();
+            Assert.Equal(new[] { crate, rock }, replacer.RevertMaterials());
+            Assert.Equal(new[] { other, oldMat }, rock.GetComponent<MeshRenderer>().sharedMaterials);
             Assert.Equal(new[] { oldMat }, crate.GetComponent<MeshRenderer>().sharedMaterials);
+            Assert.Equal(new[] { oldMat }, replacer.oldMats);
 
             Menu(new GameObject("Reverter").AddComponent<ToPrefabReverter>(), "RevertObjsToPrefabs");
             Assert.Empty(Engine.Errors);

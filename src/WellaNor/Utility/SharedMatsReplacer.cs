@@ -50,15 +50,15 @@ namespace WellaNor.Utility
             return objsContained;
         }
 
+        /// <summary>
+        /// The reverse of ReplaceMaterials: newMats[i] goes back to oldMats[i]. Returns each changed
+        /// object once.
+        /// </summary>
         public List<GameObject> RevertMaterials()
         {
-            List<GameObject> objsContained = new List<GameObject>();
-
-            var objs = gameObject.scene.GetAllObjectsInScene<MeshRenderer>(true);
-
-
-
-
+            SwapMaterials();
+            List<GameObject> objsContained = ReplaceMaterials();
+            SwapMaterials();
             return objsContained;
         }
 
