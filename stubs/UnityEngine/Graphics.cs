@@ -30,7 +30,14 @@ namespace UnityEngine
 
     public sealed class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { name = name };
+        static readonly Dictionary<string, Shader> s_found = new Dictionary<string, Shader>();
+        static Shader() { Engine.ResetHooks += () => s_found.Clear(); }
+        /// <summary>One shader per name, as the project's shaders are one asset each.</summary>
+        public static Shader Find(string name)
+        {
+            if (!s_found.TryGetValue(name, out var shader)) s_found[name] = shader = new Shader { name = name };
+            return shader;
+        }
         public static int PropertyToID(string name) => name.GetHashCode();
     }
 
