@@ -25,7 +25,6 @@ namespace Host
             BuildMenus();
             BuildAchievements();
             BuildConsole();
-            BuildInput();
             BuildLevels();
         }
 
@@ -36,7 +35,6 @@ namespace Host
         static partial void BuildMenus();
         static partial void BuildAchievements();
         static partial void BuildConsole();
-        static partial void BuildInput();
         static partial void BuildLevels();
     }
 }

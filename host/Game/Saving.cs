@@ -9,8 +9,9 @@ namespace Host
     /// <summary>
     /// The save system's part of the first scene: JG_SavingSystem with its assets, the level's
     /// savable tags (GameLevelIdentityInfo), the run-time objects collection, and the savable
-    /// objects it saves on C and loads on V. R_ControlSavingSystem waits on Reaction (issue 12);
-    /// SavableEntity is abstract with no subclass in src, so the scene holds none.
+    /// objects it saves on C and loads on V (its own collect and spread keys). The scene holds no
+    /// R_ControlSavingSystem, as the keys do its work; SavableEntity is abstract with no subclass
+    /// in src, so the scene holds none.
     /// </summary>
     public static partial class GameProgram
     {
