@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The interaction system (issue 12): objects built as a scene holds them.</summary>
+    /// <summary>The interaction system: objects built as a scene holds them.</summary>
     public class InteractionTests : EngineTest
     {
         // ---------------- scene helpers ----------------

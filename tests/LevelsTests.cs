@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Levels, the persistent scene, scene parts and respawn (issue 11).</summary>
+    /// <summary>Levels, the persistent scene, scene parts and respawn.</summary>
     public class LevelsTests : EngineTest
     {
         /// <summary>Unloads the scenes, so the project's static registries (entry points, respawners)

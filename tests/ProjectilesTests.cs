@@ -9,7 +9,7 @@ using static Game.Tests.SceneHelpersTests;
 
 namespace Game.Tests
 {
-    /// <summary>The projectiles (issue 17, job 3), built as a scene and its Resources folder hold them.</summary>
+    /// <summary>The projectiles, built as a scene and its Resources folder hold them.</summary>
     public class ProjectilesTests : EngineTest
     {
         /// <summary>The marker prefabs of Resources/: trigger spheres (circles in 2D); the homing ones

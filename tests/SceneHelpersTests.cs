@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The scene helpers (issue 18), built as a scene holds them: fields set before Awake.</summary>
+    /// <summary>The scene helpers, built as a scene holds them: fields set before Awake.</summary>
     public class SceneHelpersTests : EngineTest
     {
         internal static T Add<T>(GameObject go, params (string name, object value)[] fields) where T : Component

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The timeline extensions (issue 13): directors, timelines and the objects their tracks
+    /// <summary>The timeline extensions: directors, timelines and the objects their tracks
     /// are bound to, built as a scene holds them. Frames are 1/60 s; short clips sit around a frame's
     /// time so the playhead lands in them once.</summary>
     public class TimelineTests : EngineTest
