@@ -103,6 +103,10 @@ public class CutSceneFaderAlpha : CutSceneFader
 
         // The loop runs until the alpha equals the target within tolerance. A step of deltaTime
         // times vel can jump past the target, and the CanvasGroup alpha stays between 0 and 1.
+        if (Mathf.Approximately(canvasGroup.alpha, val))
+        {
+            yield return null;
+        }
         while (!Mathf.Approximately(canvasGroup.alpha, val))
         {
             yield return 0;
