@@ -38,7 +38,7 @@ public class GameLevelsGroup : ScriptableObject
     public GameLevel GetLevel(string locationName)
     {
         // Both sides compare the scene name, so the two conditions match the same levels.
-        return levels.Find(ol => ol.levelName == locationName || ol.scene.sceneName == locationName);
+        return levels.Find(ol => ol.levelName == locationName || (ol.scene != null && ol.scene.sceneName == locationName));
     }
 
     public List<string> GetAllLocationNames()
