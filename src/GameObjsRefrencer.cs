@@ -113,7 +113,8 @@ public class GameObjsRefrencer : Singleton<GameObjsRefrencer>
 			return null;
 
 		// Falls back to the object itself when no piece transform is found.
-		Transform pieceTransform = closestObj.GetComponentInChildren<CharaBodyPiece>().GetPiece(bodyPiece, customPiece);
+		CharaBodyPiece bodyPieces = closestObj.GetComponentInChildren<CharaBodyPiece>();
+		Transform pieceTransform = bodyPieces ? bodyPieces.GetPiece(bodyPiece, customPiece) : null;
 		if (pieceTransform)
 			return pieceTransform.gameObject;
 		else
