@@ -17,8 +17,9 @@ namespace Honor.Localization
         private void OnEnable()
         {
             localizer = Singleton<Localizer>.instance;
-            // Only subscribes; the active object changes when the language changes, not on enable.
+            // Subscribes and applies the current language; the active object also changes when the language changes.
             localizer.OnLanguageChanged += Localize;
+            Localize();
         }
 
         private void OnDisable()
