@@ -53,7 +53,7 @@ namespace Honor.UI
             // Lerp clamps its factor to 1, so with moveSpeed 60 any frame longer than about 17 ms
             // lands on the target in one step.
             rt.anchoredPosition = Vector2.Lerp(rt.anchoredPosition, Vector2.zero, moveSpeed * Time.unscaledDeltaTime);
-            rt.localScale = Vector2.Lerp(rt.localScale, Vector2.one, scaleSpeed * Time.unscaledDeltaTime);
+            rt.localScale = Vector3.Lerp(rt.localScale, Vector3.one, scaleSpeed * Time.unscaledDeltaTime);
             rt.localRotation = Quaternion.Lerp(rt.localRotation, Quaternion.identity, turnSpeed * Time.unscaledDeltaTime);
         }
 
