@@ -44,7 +44,7 @@ namespace Honor.UI
                 prev.interactable = value;
                 // Becoming interactable restores the current text, because it may have been
                 // cleared while non-interactable.
-                if (value)
+                if (value && usableTexts.Length > 0)
                     text.text = GetCurrLocalizedText();
                 else if (cleanTextOnNonInteractable)
                     text.text = "";
