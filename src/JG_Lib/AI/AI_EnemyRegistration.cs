@@ -12,7 +12,7 @@ namespace JG_Lib.AI
             List<GameObject> gosList = new List<GameObject>();
             foreach (var target in datas)
             {
-                if (target.aiTarget.gameObject)
+                if (target.aiTarget)
                     gosList.Add(target.aiTarget.gameObject);
             }
             return gosList;
