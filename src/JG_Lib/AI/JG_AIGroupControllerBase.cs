@@ -53,6 +53,9 @@ namespace JG_Lib.AI
                     return allControllers[0];
                 }
                 else {
+                    if (!player) {
+                        return allControllers[0];
+                    }
                     float _closestSqrDist = (allControllers[0].transform.position - player.transform.position).sqrMagnitude;
                     JG_AIGroupControllerBase _closest = allControllers[0];
                     // Starts at index 0 again, which only re-compares the seed entry; on equal
@@ -163,6 +166,14 @@ namespace JG_Lib.AI
         {
             for (int _i = 0; _i < processableEnemies.Count; _i++) {
                 var _p = processableEnemies[_i];
+                if (!_p) {
+                    processableEnemies.RemoveAt(_i);
+                    unitProfiles.Remove(_p);
+                    foreach (var _cl in GetCleanableCollectionsOnRemove()) {
+                        _cl?.Remove(_p);
+                    }
+                    break;
+                }
                 if (!_p.gameObject.activeInHierarchy || _p.isDead) {
                     RemoveEnemy(_p);
                     // Only one unit is removed per frame, because RemoveEnemy changes the list
