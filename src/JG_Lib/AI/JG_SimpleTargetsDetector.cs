@@ -152,6 +152,7 @@ namespace JG_Lib.AI
 
             foreach (var d in data)
             {
+                if (d.aiTarget == null) { continue; }
                 var aivec = d.aiTarget.transform.position - transform.position;
                 aivec.y = 0;
                 float mag = aivec.magnitude;
@@ -180,6 +181,7 @@ namespace JG_Lib.AI
             foreach (var d in data)
             {
                 var aitarg = d.aiTarget;
+                if (aitarg == null) { continue; }
                 var aivec = aitarg.transform.position - transform.position;
                 aivec.y = 0;
                 float mag = aivec.magnitude;
