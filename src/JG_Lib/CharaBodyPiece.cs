@@ -106,6 +106,9 @@ namespace JG_Lib
 
             for (int i = 0; i < from.Count; i++)
             {
+                if (!from[i])
+                    continue;
+
                 var dist = Vector3.Distance(from[i].position, toPos);
 
                 if (dist < closestDist)
