@@ -465,7 +465,8 @@ namespace JG_Lib.Characters
 
         private bool IsRotatingToDestiRot()
         {
-            if (movementState == MovementState.ToPosWithRot)
+            if (movementState == MovementState.ToPosWithRot
+                || (movementState == MovementState.ToTarget && destiRot != null))
                 return true;
 
             return false;
