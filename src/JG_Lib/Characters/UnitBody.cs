@@ -481,6 +481,7 @@ namespace JG_Lib.Characters
                 }
             }
 
+            if (state == null) return;
             ActivateState(state, isExternalCall,messages);
           
            
@@ -528,6 +529,8 @@ namespace JG_Lib.Characters
 
                 Debug.LogWarning("State (" + nameOrType + ") Was not added by inspector, adding it by code for saftey, it should be added by inspector", gameObject);
                 var type = Type.GetType(nameOrType);
+                if (type == null) type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(nameOrType)).FirstOrDefault(t => t != null);
+                if (type == null) return null;
                 state = (UnitState)gameObject.AddComponent(type);
                 state.SetUp(this);
                 states.Add(state);
