@@ -86,6 +86,8 @@ namespace JG_Lib.Characters
             // Unknown state names are ignored without changing the state or the stored control.
             if (animator.GetAnimatorStateInfo(ref collector, anim) == null) return;
             
+            if (state != State.IsOver && GetControl)
+                GetControl.onExitted.ApplyWorkOn(gameObject);
             lastUsedControl = newControl;
             
             lastUsedAnimName = anim;
