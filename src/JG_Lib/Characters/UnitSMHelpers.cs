@@ -179,6 +179,7 @@ namespace JG_Lib.Characters
                 return;
 
             this.KillCoro(ref blinkingCoro);
+            controlGroup.TurnOff();
         }
 
         IEnumerator StartNewBlink()
