@@ -12,15 +12,17 @@ namespace JG_Lib
     public class LazyField<T>
     {
         private T m_Field;
+        private bool m_HasValue;
         private Func<T> GetField;
         public T field
         {
             get
             {
                 // A null result is not cached, so the getter runs again on the next read.
-                if (m_Field == null)
+                if (!m_HasValue || m_Field == null)
                 {
                    m_Field = GetField();
+                   m_HasValue = true;
                 }
 
                 return m_Field;
