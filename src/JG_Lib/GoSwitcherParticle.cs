@@ -34,8 +34,8 @@ namespace JG_Lib
             }
             if (delayedSwitch != null) 
             {
-                // Reads the grandparent, so this object needs a parent.
-                var obj = transform.parent.parent;
+                // Reads the grandparent when this object has a parent.
+                var obj = transform.parent != null ? transform.parent.parent : null;
                 if (obj != null) 
                 {
                     var name = obj.name;
