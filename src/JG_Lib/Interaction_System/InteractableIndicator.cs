@@ -97,6 +97,8 @@ namespace JG_Lib.Interaction_System
 
 
             transform.DOKill();
+            container.DOKill();
+            fader.DOKill();
             isIn = true;
             fader.DOFade(1f, dur)
                 .SetEase(ease);
@@ -141,6 +143,8 @@ namespace JG_Lib.Interaction_System
 
 
             transform.DOKill();
+            container.DOKill();
+            fader.DOKill();
             fader.DOFade(0f, dur)
                 .SetEase(ease);
             
