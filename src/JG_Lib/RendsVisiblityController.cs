@@ -47,6 +47,7 @@ namespace JG_Lib
             {
                 foreach (var item in rends) 
                 {
+                    if (item.gameObject == gameObject) continue;
                     item.enabled = toState;
                 }
             }
@@ -54,6 +55,7 @@ namespace JG_Lib
             {
                 foreach (var item in sRends) 
                 {
+                    if (item.gameObject == gameObject) continue;
                     item.enabled = toState;
                 }
             }
