@@ -33,6 +33,7 @@ public class S_Interactable : SceneSavable
         {
             runsCount = SimpleSaver.JToObject<int>(data);
             i.CurrInteractionsCount = runsCount;
+            u_onRecoveredVal.Invoke(runsCount);
         }
     }
 }
