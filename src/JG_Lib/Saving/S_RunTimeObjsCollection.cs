@@ -383,9 +383,9 @@ namespace JG_Lib.Saving
                     Destroy(objToDestroy.inst);
                 }
             }
-            // Destroy is deferred until end of frame, so the removed entries are found by Unity's
-            // fake-null check on the destroyed objects.
-            aliveObjs.RemoveAll(a => a.inst == null);
+            // Destroy is deferred until end of frame, so the removed entries are found by their id
+            // in the destroyed list as well as by Unity's fake-null check.
+            aliveObjs.RemoveAll(a => a.inst == null || destroyedSceneObjs.Contains(a.id));
         }
         List<SerializableAliveObjData> GetSerializableAliveDynamicObjs()
         {
