@@ -32,7 +32,8 @@ namespace JG_Lib.Utility
 			{
 				if (setLocal)
 				{
-					transformToSet.localPosition = targetPos.position + targetPosOffset;
+					Vector3 localTarget = transformToSet.parent ? transformToSet.parent.InverseTransformPoint(targetPos.position) : targetPos.position;
+					transformToSet.localPosition = localTarget + targetPosOffset;
 				}
 				else
 				{
