@@ -11,6 +11,7 @@ namespace JG_Lib.Utility
     {
         [Header("Read Only")]
         [SerializeField] List<string> loadedScenes = new List<string>();
+        readonly HashSet<string> loadingScenes = new HashSet<string>();
 
         protected override void Awake()
         {
@@ -116,17 +117,22 @@ namespace JG_Lib.Utility
 
         IEnumerator LoadScene(string sceneName)
         {
+            // Wait for a load of the same scene that is already running
+            while (loadingScenes.Contains(sceneName))
+                yield return 0;
+
             // Load the scene if it's not already loaded
             if (!IsSceneLoaded(sceneName))
             {
+                loadingScenes.Add(sceneName);
                 var operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
 
                 while (!operation.isDone)
                     yield return 0;
 
-                // Added only after isDone, so a second load request made while this runs is not
-                // filtered out.
+                // Added only after isDone; a second load request made while this runs waits above.
                 loadedScenes.Add(sceneName);
+                loadingScenes.Remove(sceneName);
             }
         }
 
