@@ -91,7 +91,7 @@ namespace Host
             return null;
         }
 
-        /// <summary>Types into an input field: sets its text, then ends the edit (onEndEdit).</summary>
+        /// <summary>Types into an input field: sets its text, then presses Enter (onSubmit, then onEndEdit).</summary>
         public static string Type(string name, string text)
         {
             var go = Find(name);

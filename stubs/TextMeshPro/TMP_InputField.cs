@@ -1,7 +1,8 @@
 // Stand-in for TextMeshPro's input field (TMPro.TMP_InputField) and its validator base: the text,
-// onValueChanged when the text changes, and onEndEdit when an edit ends. EndEdit(string) is the
-// host's way in: it types the text the way a user typing over the field's content would (each
-// character through the inputValidator when one is set), then ends the edit.
+// onValueChanged when the text changes, onSubmit when Enter is pressed, and onEndEdit when an edit
+// ends. EndEdit(string) is the host's way in: it types the text the way a user typing over the
+// field's content would (each character through the inputValidator when one is set), then presses
+// Enter, which submits and ends the edit.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -24,9 +25,11 @@ namespace TMPro
         [SerializeField] protected string m_Text = "";
         [SerializeField] protected TMP_InputValidator m_InputValidator;
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] SubmitEvent m_OnSubmit = new SubmitEvent();
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
+        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public TMP_InputValidator inputValidator { get => m_InputValidator; set => m_InputValidator = value; }
 
@@ -43,12 +46,14 @@ namespace TMPro
             }
         }
 
-        /// <summary>The host's typing: replaces the content with what is typed, then ends the edit
-        /// (onEndEdit with the resulting text). Ignored while the field is inactive or not interactable.</summary>
+        /// <summary>The host's typing: replaces the content with what is typed, then presses Enter
+        /// (onSubmit, then onEndEdit, with the resulting text). Ignored while the field is inactive or
+        /// not interactable.</summary>
         public void EndEdit(string typed)
         {
             if (!IsActive() || !IsInteractable()) return;
             Type(typed ?? "");
+            m_OnSubmit.Invoke(m_Text);
             m_OnEndEdit.Invoke(m_Text);
         }
 

@@ -71,12 +71,12 @@ namespace JG_Lib.Utility{
             scrollRect.content.GetComponent<TextMeshProUGUI>().text = "Dev Console Initialized Properly....\n";
         }
         private void OnEnable() {
-            //input field end edit means enter key is pressed
-            inputField.onEndEdit.AddListener(OnCommandEntered);
+            //input field submit means enter key is pressed
+            inputField.onSubmit.AddListener(OnCommandEntered);
         }
         private void OnDisable(){
-            //input field end edit means enter key is pressed
-            inputField.onEndEdit.RemoveListener(OnCommandEntered);
+            //input field submit means enter key is pressed
+            inputField.onSubmit.RemoveListener(OnCommandEntered);
         }
         #endregion
         /// <summary>
