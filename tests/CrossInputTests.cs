@@ -42,9 +42,12 @@ namespace Game.Tests
         public void TwoClicksCloseTogetherMakeAMultiClickAndSlowOnesStaySingle()
         {
             var calls = new List<string>();
+            UnityEngine.UI.Button button = null;
             Engine.Build(() =>
             {
                 var clicker = new GameObject("Skip").AddComponent<GW_CrossInputMultiClick>();
+                button = new GameObject("SkipButton").AddComponent<UnityEngine.UI.Button>();
+                Engine.SetField(clicker, "buttonsToClick", new List<UnityEngine.UI.Button> { button });
                 clicker.onSingleClick = new UnityEvent();
                 clicker.onMultiClick = new UnityEvent();
                 clicker.onSingleClick.AddListener(() => calls.Add("single"));
@@ -64,6 +67,13 @@ namespace Game.Tests
             Click(0.5f);
             Click(0.5f);
             Assert.Equal(new[] { "single", "multi", "single", "single" }, calls);
+
+            // The listed buttons count the same way.
+            button.onClick.Invoke();
+            Engine.Run(0.1f);
+            button.onClick.Invoke();
+            Engine.Run(0.5f);
+            Assert.Equal(new[] { "single", "multi", "single", "single", "single", "multi" }, calls);
         }
     }
 }

@@ -183,7 +183,7 @@ namespace JG_Lib.Utility
             CleanUpAfterUIClick();
         }
         /// <summary>
-        /// After a button click the count is cleared within cleanupFramesDur. Only a FromUI state
+        /// After a button click the queue is released within cleanupFramesDur. Only a FromUI state
         /// is released, so a state set by the other path is left alone.
         /// </summary>
         private void CleanUpAfterUIClick()
@@ -191,13 +191,12 @@ namespace JG_Lib.Utility
             Debug.Log("X", gameObject);
             if (gameObject.activeInHierarchy == false)
             {
-                ClearClicksData();
+                clickQueueState = ClickQueueState.None;
             }
             else
             {
                 this.InvokeDelayed(cleanupFramesDur, () =>
                 {
-                    ClearClicksData();
                     if (clickQueueState == ClickQueueState.FromUI)
                     {
                         clickQueueState = ClickQueueState.None;
