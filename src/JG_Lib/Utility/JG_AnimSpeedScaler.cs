@@ -51,6 +51,7 @@ namespace JG_Lib.Utility
         protected virtual void OnEnable()
         {
             animator = GetComponent<Animator>();
+            StopAllCoroutines();
             StartCoroutine(CharaTimeScalerUpdate());
         }
 
