@@ -32,6 +32,7 @@ namespace JG_Lib.Utility
 
         public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
+            base.OnStateEnter(animator, stateInfo, layerIndex);
             if (playOn == PlayOn.OnEnter)
             {
                 this.PlayBehavior(animator);
@@ -47,6 +48,7 @@ namespace JG_Lib.Utility
 
         public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
+            base.OnStateUpdate(animator, stateInfo, layerIndex);
             if (playOn == PlayOn.OnTime)
             {
                 // The integer part of normalizedTime counts completed loops. A new count re-arms
@@ -79,6 +81,7 @@ namespace JG_Lib.Utility
 
         public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
+            base.OnStateExit(animator, stateInfo, layerIndex);
             if (playOn == PlayOn.OnExit)
             {
                 PlayBehavior(animator);
