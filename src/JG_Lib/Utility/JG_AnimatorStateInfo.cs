@@ -93,7 +93,7 @@ namespace JG_Lib.Utility
             else
             {
                 m_EntriesCount = m_EntriesCount - 1;
-                if (m_EntriesCount > 0)
+                if (m_EntriesCount != 0)
                 {
                     Debug.LogWarning(name + " :: " + GetFullPathName + " :: " + animator + " :: Was Entered More Than Once, Please Investigate, setting entries to forceful zero");
                     m_EntriesCount = 0;
