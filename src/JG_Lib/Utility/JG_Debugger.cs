@@ -262,13 +262,13 @@ namespace JG_Lib.Utility
 		public static void LogError(object o,string channel = "Default"){Log(o,null,_DebugLevel.Error,channel);}
 		public static void LogWarning(object o,string channel = "Default"){Log(o,null,_DebugLevel.Warning,channel);}
 		public static void LogImportant(object o,string channel = "Default",_DebugLevel level = _DebugLevel.Info){Log(o,null,_DebugLevel.Important,channel);}
-		public static void Log(object o,string channel = "Default",_DebugLevel level = _DebugLevel.Info){Log(o,null,_DebugLevel.Info,channel);}
+		public static void Log(object o,string channel = "Default",_DebugLevel level = _DebugLevel.Info){Log(o,null,level,channel);}
 		#endregion
 		#region Log context
 		public static void LogError(object o,UnityEngine.Object context,string channel = "Default"){Log(o,context,_DebugLevel.Error,channel);}
 		public static void LogWarning(object o,UnityEngine.Object context,string channel = "Default"){Log(o,context,_DebugLevel.Warning,channel);}
 		public static void LogImportant(object o,UnityEngine.Object context,string channel = "Default",_DebugLevel level = _DebugLevel.Info){Log(o,context,_DebugLevel.Important,channel);}
-		public static void Log(object o,UnityEngine.Object context,string channel = "Default",_DebugLevel level = _DebugLevel.Info){Log(o,context,_DebugLevel.Info,channel);}
+		public static void Log(object o,UnityEngine.Object context,string channel = "Default",_DebugLevel level = _DebugLevel.Info){Log(o,context,level,channel);}
 		#endregion
 		#region Log with context and level param
 		public static void Log(object o, UnityEngine.Object context, _DebugLevel level = _DebugLevel.Info,string channel = "Default")
