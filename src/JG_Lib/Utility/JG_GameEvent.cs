@@ -53,7 +53,7 @@ namespace JG_Lib.Utility
             priorityToCaller.callBack = callBack;
 
             priorityToCaller.funcName = callBack.Method.Name;
-            priorityToCaller.targetName = callBack.Target.ToString();
+            priorityToCaller.targetName = callBack.Target != null ? callBack.Target.ToString() : callBack.Method.DeclaringType?.Name ?? "";
 
             callers.Add(priorityToCaller);
         }
@@ -150,11 +150,11 @@ namespace JG_Lib.Utility
                 if (c == null) return true;
                 removedFuncs[removedFuncs.Count - 1] = c.targetName + "::" + c.funcName;
                 if (c.callBack == null) return true;
-                if (c.callBack.Target == null) return true;
+                if (c.callBack.Target == null && !c.callBack.Method.IsStatic) return true;
                 try
                 {
                     // Unity's overloaded equality reports a destroyed object as equal to null.
-                    if (c.callBack.Target.Equals(null)) return true;
+                    if (c.callBack.Target != null && c.callBack.Target.Equals(null)) return true;
                 }
                 catch (System.Exception e)
                 {
