@@ -12,7 +12,7 @@ namespace JG_Lib.Utility
 
         public static Transform GetTransform(string name)
         {
-            if (transformDict.ContainsKey(name))
+            if (transformDict.ContainsKey(name) && transformDict[name] != null)
                 return transformDict[name];
 
             // The first request for a name creates an empty GameObject with that name.
