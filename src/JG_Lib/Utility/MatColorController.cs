@@ -161,6 +161,9 @@ namespace JG_Lib.Utility{
             toCreate.colorInMat = toCopy.colorInMat;
             toCreate.dur = toCopy.dur;
             toCreate.ease = toCopy.ease;
+            if(on.activeInHierarchy){
+                toCreate.Awake();
+            }
             return toCreate;
         }
     }
