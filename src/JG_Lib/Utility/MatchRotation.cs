@@ -16,15 +16,17 @@ namespace JG_Lib.Utility
             // below already has the source.
             if (rotSource) return;
             if (string.IsNullOrEmpty(posMatchingTag) || posMatchingTag == "Untagged") return;
-            rotSource = GameObject.FindGameObjectWithTag(posMatchingTag).transform; //finding tags is slow, so once after game starts;
+            var tagged = GameObject.FindGameObjectWithTag(posMatchingTag); //finding tags is slow, so once after game starts;
+            if (tagged) rotSource = tagged.transform;
         }
         void OnEnable()
         {
             // The rotation snaps fully on enable, and Update then eases.
-            transform.rotation = rotSource.rotation;
+            if (rotSource) transform.rotation = rotSource.rotation;
         }
         void Update()
         {
+            if (!rotSource) return;
             var targetRot = rotSource.rotation;
             // t = 220 × 0.0167 at 60 fps is about 3.7, clamped to 1, so it matches at once.
             var finalRot = Quaternion.Lerp(transform.rotation, targetRot, turnSpeed * Time.deltaTime);
