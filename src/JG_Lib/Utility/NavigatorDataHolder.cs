@@ -179,6 +179,8 @@ namespace JG_Lib.Utility
 
                     return snapper.GetSnappedPos(nextTarget, startNavPos, charaHeigth);
                 }
+
+                pa.y = posToSample.y + i * charaHeigth;
             }
 
             // Fallback: path to the raw point, accepting its end only with more than one corner;
