@@ -67,6 +67,9 @@ namespace JG_Lib.Utility
             if (loadMethod != LoadMethod.Distance)
                 return;
 
+            if (player == null)
+                return;
+
             // Load and unload read isLoaded separately, but at most one of them acts in a frame.
             if (!isLoaded)
                 if (canLoad)
