@@ -306,7 +306,7 @@ namespace Game.Tests
                 player.transform.rotation = Quaternion.Euler(0, 90, 0);
                 drone = Go("Drone");
                 Add<SmoothTransformMatcher>(drone, ("follower", drone.transform), ("target", player.transform),
-                    ("moveType", SmoothTransformMatcher.MoveType.Hermite));
+                    ("moveType", SmoothTransformMatcher.MoveType.Hermite), ("offset", new Vector3(0, 1, 0)));
                 Add<MatchRotation>(drone, ("posMatchingTag", "Player"));
                 shadow = Go("Shadow");
                 Add<MatchPosition>(shadow, ("posMatchingTag", "Player"));
@@ -327,6 +327,7 @@ namespace Game.Tests
             Engine.Run(0.5f);
             Assert.InRange(buoy.transform.position.y, 0.9f, 0.92f);
             Assert.True(drone.transform.position.x > dronePos);
+            Assert.InRange(drone.transform.position.y, 0.5f, 1f);
             var turned = (wheel.transform.eulerAngles.y, top.transform.eulerAngles.y);
             Assert.True(turned.Item1 > 80 && turned.Item2 > 9);
             spinners.SetActivity(false);

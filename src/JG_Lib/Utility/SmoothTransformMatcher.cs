@@ -31,8 +31,8 @@ namespace JG_Lib.Utility
             // Reset default.
             if (follower == null || target == null) return;
 
-            // The offset is added after easing.
-            SetPosition(GetNewPosition() + offset);
+            // The offset is applied to the target before easing.
+            SetPosition(GetNewPosition());
         }
         void SetPosition(Vector3 newPos)
         {
@@ -51,23 +51,23 @@ namespace JG_Lib.Utility
                 case MoveType.Lerp:
                     // Lerp clamps t. At speed 7 and 60 fps it covers about 0.117 of the remaining
                     // gap each frame.
-                    newPos = Vector3.Lerp(follower.position, target.position, followSpeed * Time.deltaTime);
+                    newPos = Vector3.Lerp(follower.position, target.position + offset, followSpeed * Time.deltaTime);
                     break;
                 case MoveType.Slerp:
                     // Slerp treats both positions as directions from the world origin.
-                    newPos = Vector3.Slerp(follower.position, target.position, followSpeed * Time.deltaTime);
+                    newPos = Vector3.Slerp(follower.position, target.position + offset, followSpeed * Time.deltaTime);
                     break;
                 case MoveType.MoveTowards:
                     // This moves at most followSpeed units per second and never overshoots.
-                    newPos = Vector3.MoveTowards(follower.position, target.position, followSpeed * Time.deltaTime);
+                    newPos = Vector3.MoveTowards(follower.position, target.position + offset, followSpeed * Time.deltaTime);
                     break;
                 case MoveType.SmoothDamp:
                     // dampVel carries the velocity between frames. smoothDampTime sets the
                     // approach time, and followSpeed caps the speed.
-                    newPos = Vector3.SmoothDamp(follower.position, target.position, ref dampVel, smoothDampTime, followSpeed, Time.deltaTime);
+                    newPos = Vector3.SmoothDamp(follower.position, target.position + offset, ref dampVel, smoothDampTime, followSpeed, Time.deltaTime);
                     break;
                 case MoveType.Hermite:
-                    newPos = Mathfx.Hermite(follower.position, target.position, followSpeed * Time.deltaTime);
+                    newPos = Mathfx.Hermite(follower.position, target.position + offset, followSpeed * Time.deltaTime);
                     break;
             }
             return newPos;
