@@ -13,7 +13,7 @@ namespace JG_Lib.Utility {
         if ( m_Value == null ) {
           m_Value = new List<T>();
         }
-        m_Value.RemoveAll( v => v == null );
+        m_Value.RemoveAll( v => v == null || ( (object)v is UnityEngine.Object o && o == null ) );
         return m_Value;
       }
       set => m_Value = value;
