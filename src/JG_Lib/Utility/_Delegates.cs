@@ -12,8 +12,8 @@ namespace JG_Lib.Utility
 		public GameObject point;
 		public Vector3 m_pointV;
 		/// <summary>
-		/// Unity does not serialize nullable fields. m_pointV holds a copy, but GetVal reads only
-		/// pointV.
+		/// Unity does not serialize nullable fields. m_pointV holds a copy, which GetVal reads when
+		/// pointV is empty.
 		/// </summary>
 		public Vector3? pointV;
 
@@ -25,7 +25,7 @@ namespace JG_Lib.Utility
 				return point.transform.position;
 
 			// If it Has a Point Return it
-			return pointV.Value;
+			return pointV ?? m_pointV;
 		}
 
 		// Check if Value is valid or not
