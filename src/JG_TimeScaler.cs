@@ -174,7 +174,7 @@ public class JG_TimeScaler : MonoBehaviour
             var startScale = Time.timeScale;
 
 
-            DOTween.To(() => lerper, f => lerper = f, 1f, endValue).SetEase(ease).SetUpdate(true).OnUpdate(() =>
+            DOTween.To(() => lerper, f => lerper = f, 1f, endValue).SetEase(ease).SetUpdate(true).SetTarget(this).OnUpdate(() =>
                 Time.timeScale = Mathf.Lerp(startScale, targetScale, lerper));
 
             // Waits the same lerpDur in real time before returning to the caller.
@@ -219,6 +219,7 @@ public class JG_TimeScaler : MonoBehaviour
 
     protected virtual void DeInitialize()
     {
+        DOTween.Kill(this);
         ResetTimeScale();
         // The default struct has isRunning false, so the loop can take the next entry.
         activeScaler = new JG_TimeScalerSettings();

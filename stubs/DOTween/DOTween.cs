@@ -1,7 +1,7 @@
 // Stand-in for DOTween's entry points (DG.Tweening): DOTween.To over float, Vector2, Vector3 and
-// Color getters/setters, the settings and control extensions on tweens (SetEase, SetUpdate,
-// OnUpdate, OnComplete, Kill, IsActive), and the shortcut extensions the scripts call (DOScale,
-// DOLocalMove, DOFade, DOColor, DOKill). A shortcut's tween has its component as target: DOKill
+// Color getters/setters, DOTween.Kill by target, the settings and control extensions on tweens
+// (SetEase, SetUpdate, SetTarget, OnUpdate, OnComplete, Kill, IsActive), and the shortcut
+// extensions the scripts call (DOScale, DOLocalMove, DOFade, DOColor, DOKill). A shortcut's tween has its component as target: DOKill
 // on that component kills it, and destroying the component kills it too.
 using System.Linq;
 using DG.Tweening.Core;
@@ -27,6 +27,14 @@ namespace DG.Tweening
         public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) =>
             TweenManager.Add(new ValueTweener<Color>(getter, setter, endValue, duration,
                 (a, b, t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t)));
+
+        /// <summary>Kills every tween whose target (SetTarget, or a shortcut's component) is this object; returns how many.</summary>
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            var tweens = TweenManager.Live.Where(t => ReferenceEquals(t.m_target, targetOrId)).ToList();
+            foreach (var t in tweens) t.Kill(complete);
+            return tweens.Count;
+        }
     }
 
     /// <summary>Settings, chained after creation.</summary>
@@ -45,6 +53,7 @@ namespace DG.Tweening
             return t;
         }
 
+        public static T SetTarget<T>(this T t, object target) where T : Tween { if (t != null) t.m_target = target; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.m_onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.m_onComplete = action; return t; }
     }
