@@ -34,6 +34,9 @@ namespace Game.Tests
             Do("wait 3");
             Assert.Equal("RunningUsableAppSelected", Text("StatusText"));
             Assert.Equal("00:00:02", Text("TimerText"));
+            // 60 frames make a second: a frame past it counts toward the next one.
+            Do("wait 60");
+            Assert.Equal("00:01:02", Text("TimerText"));
 
             Desktop($"foreground_pid={app.Id}\nidle_ms=400000\n");
             Do("wait 1");

@@ -406,7 +406,7 @@ namespace JaldeDex
                 ulong _, minutes, hours;
                 dailyData.GetTotalTime(out _, out minutes, out hours);
 
-                secondsCounter = 0;
+                secondsCounter -= 1f;
             }
         }
     }
