@@ -55,7 +55,7 @@ public class S_GameDifficulty : SettingSavable
     //The below stuff is needed to save immediately when this value is changed
     void OnValUpdated(float gameDifficulty)
     {
-        gameDifficulty = (int)slider.value; //make sure smoothstep is whole number!!
+        this.gameDifficulty.Value = (int)slider.value; //make sure smoothstep is whole number!!
 
         if (!wasInit)
             return;
