@@ -32,8 +32,9 @@ public class S_PC_Instance : SceneSavable
         foreach (PC_Instance instance in instances)
         {
             if (instance == null) continue;
-            // Reading a key that is missing from the saved data throws.
-            instance.CurrentState = FileSaver.JToObject<bool>(dataOfTheInstances["cond_" + instance.Description]);
+            // Instances with no key in the saved data keep their current state.
+            if (!dataOfTheInstances.TryGetValue("cond_" + instance.Description, out object saved)) continue;
+            instance.CurrentState = FileSaver.JToObject<bool>(saved);
         }
 
     }
