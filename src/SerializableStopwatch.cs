@@ -27,6 +27,8 @@ public class SerializableStopwatch
     public void Stop()
     {
         stopwatch.Stop();
+        elapsedTicks += stopwatch.Elapsed.Ticks;
+        stopwatch.Reset();
         isRunning = false;
     }
 
@@ -43,7 +45,7 @@ public class SerializableStopwatch
         {
             // While stopped, only the stored elapsedTicks count. The live stopwatch reading is
             // added only while isRunning is true.
-            return TimeSpan.FromTicks(elapsedTicks + (isRunning ? stopwatch.ElapsedTicks : 0));
+            return TimeSpan.FromTicks(elapsedTicks + (isRunning ? stopwatch.Elapsed.Ticks : 0));
         }
     }
 }
