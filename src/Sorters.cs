@@ -4,8 +4,8 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// When both names start with a digit, only that single digit is compared. "10a" and "1b" tie, and
-/// "2x" sorts after "10a".
+/// When both names start with a digit, only that single digit is compared. Equal digits fall back to
+/// alphabetical order, and "2x" sorts after "10a".
 /// </summary>
 public class SortFilesByIntThenAlpha : IComparer<FileInfo>
 {
@@ -16,7 +16,7 @@ public class SortFilesByIntThenAlpha : IComparer<FileInfo>
         bool xTry = int.TryParse(xFirstSym.ToString(), out int xNum);
         bool yTry = int.TryParse(yFirstSym.ToString(), out int yNum);
 
-        if (xTry && yTry)
+        if (xTry && yTry && xNum != yNum)
         {
             return xNum.CompareTo(yNum);
         }
