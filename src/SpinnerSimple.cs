@@ -16,9 +16,9 @@ public class SpinnerSimple : MonoBehaviour
     /// </summary>
     private void LateUpdate()
     {
-        toSpin.Rotate(right, xSpeed * Time.deltaTime);
-        toSpin.Rotate(up, ySpeed * Time.deltaTime);
-        toSpin.Rotate(fwd, zSpeed * Time.deltaTime);
+        toSpin.Rotate(right, xSpeed * Time.deltaTime, Space.World);
+        toSpin.Rotate(up, ySpeed * Time.deltaTime, Space.World);
+        toSpin.Rotate(fwd, zSpeed * Time.deltaTime, Space.World);
     }
 
     #region Properties
