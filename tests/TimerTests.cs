@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Host;
@@ -75,6 +76,11 @@ namespace Game.Tests
 
             Do("click sleep");
             Assert.True(Tracker.appsToSave.pairs.Single(p => p.appString == "sleep").boolValue);
+            // A ticked process keeps its tick through the list's refresh every 5 s.
+            IEnumerable<Toggle> sleepToggles() => GameObject.Find("ProcessList").GetComponentsInChildren<Toggle>().Where(t => t.GetComponentInChildren<Text>().text == "sleep");
+            foreach (var toggle in sleepToggles()) toggle.isOn = true;
+            Do("wait 6");
+            Assert.Contains(sleepToggles(), t => t.isOn);
             Do("click HideApplicationsButton");
             Assert.Null(GameObject.Find("ApplicationsView"));
         }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 namespace Timer
 {
     /// <summary>
-    /// Lists every running OS process as a toggle and rebuilds the whole list every updateInterval
+    /// Lists every running OS process as a toggle and refreshes the list every updateInterval
     /// seconds.
     /// </summary>
     public class SetupMenu : MonoBehaviour
@@ -35,16 +35,33 @@ namespace Timer
 
         private void UpdateProcesses()
         {
-            // Old toggles are cleared first so each pass shows only the current processes.
-            foreach (Toggle toggle in processToggles.Values)
-            {
-                Destroy(toggle.gameObject);
-            }
-            processToggles.Clear();
-
+            // Toggles of exited processes are removed so each pass shows only the current processes.
             Process[] processes = Process.GetProcesses();
+            HashSet<int> runningIds = new HashSet<int>();
             foreach (Process process in processes)
             {
+                runningIds.Add(process.Id);
+            }
+            List<int> exitedIds = new List<int>();
+            foreach (KeyValuePair<int, Toggle> entry in processToggles)
+            {
+                if (!runningIds.Contains(entry.Key))
+                {
+                    Destroy(entry.Value.gameObject);
+                    exitedIds.Add(entry.Key);
+                }
+            }
+            foreach (int id in exitedIds)
+            {
+                processToggles.Remove(id);
+            }
+
+            foreach (Process process in processes)
+            {
+                if (processToggles.ContainsKey(process.Id))
+                {
+                    continue;
+                }
                 Toggle toggle = Instantiate(processTogglePrefab, toggleContainer);
                 // The prefab needs a legacy UI Text child, or GetComponentInChildren returns null
                 // here.
