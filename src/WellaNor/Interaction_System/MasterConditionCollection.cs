@@ -78,7 +78,7 @@ namespace WellaNor.Interaction_System
 		{
 			// Prefixed with the scene name so same-named collections in different scenes stay
 			// distinct.
-			return SceneManager.GetActiveScene().name + "_" + name;
+			return gameObject.scene.name + "_" + name;
 		}
 
         #endregion
