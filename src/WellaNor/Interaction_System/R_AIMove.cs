@@ -132,6 +132,7 @@ namespace WellaNor.Interaction_System
                actMoving = false;
                foreach (var data in parallelDatas)
                {
+                  if (data.mover == false) { cleanedDatas.Add(data); continue; }
                   var isMoving = data.mover.isMoving;
                   // Turning to face the target starts only once the unit has stopped moving.
                   var strafeFaceMoveTarget = data.faceFwdAfterMove && data.mover.CanTurnTo(data.moveTarget.rotation);
