@@ -55,6 +55,8 @@ namespace WellaNor.Utility
             // Works only when the active camera is a CinemachineVirtualCamera; other camera kinds
             // give null here.
             var cinemachineVirtualCamera = mainCam.VirtualCameraGameObject.GetComponent<CinemachineVirtualCamera>();
+            if (!cinemachineVirtualCamera)
+                return;
             var noise = cinemachineVirtualCamera.GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>();
             
             if (!noise)
