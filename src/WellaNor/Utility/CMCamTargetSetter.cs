@@ -60,7 +60,7 @@ namespace WellaNor.Utility
             
             // Searches again only when the player is gone or inactive. The tag search skips
             // inactive objects, so this can swap in another player.
-            if (!this.currPlayer || !this.currPlayer.activeInHierarchy)
+            if (this.autoAddPlayer && (!this.currPlayer || !this.currPlayer.activeInHierarchy))
             {
                 this.Refresh(GameObject.FindGameObjectWithTag("Player"));
             }
