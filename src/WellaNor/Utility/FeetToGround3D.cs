@@ -113,6 +113,7 @@ namespace WellaNor.Utility
             //? Right Foot IK Position and Rotation -- utilise the pro features
 
             animator.SetIKPositionWeight(AvatarIKGoal.RightFoot, 1);
+            animator.SetIKRotationWeight(AvatarIKGoal.RightFoot, 1);
 
             MoveFootToIKPos(AvatarIKGoal.RightFoot, rightFootIKPos, rightFootIKRot, ref lastRightFootYPos);
 
@@ -121,6 +122,7 @@ namespace WellaNor.Utility
             //? LeftFoot IK Position and Rotation - utilise the pro features
 
             animator.SetIKPositionWeight(AvatarIKGoal.LeftFoot, 1);
+            animator.SetIKRotationWeight(AvatarIKGoal.LeftFoot, 1);
             MoveFootToIKPos(AvatarIKGoal.LeftFoot, leftFootIKPos, leftFootIKRot, ref lastLeftFootYPos);
         }
 

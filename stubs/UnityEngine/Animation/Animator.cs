@@ -99,6 +99,7 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<AvatarIKGoal, Vector3> m_ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
         [NonSerialized] readonly Dictionary<AvatarIKGoal, Quaternion> m_ikRotations = new Dictionary<AvatarIKGoal, Quaternion>();
         [NonSerialized] readonly Dictionary<AvatarIKGoal, float> m_ikWeights = new Dictionary<AvatarIKGoal, float>();
+        [NonSerialized] readonly Dictionary<AvatarIKGoal, float> m_ikRotationWeights = new Dictionary<AvatarIKGoal, float>();
 
         /// <summary>The per-Animator state, (re)built when the controller changed or the Animator was re-enabled.</summary>
         Runtime Run
@@ -376,6 +377,7 @@ namespace UnityEngine
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) => m_ikPositions[goal] = goalPosition;
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) => m_ikRotations[goal] = goalRotation;
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) => m_ikWeights[goal] = Mathf.Clamp01(value);
+        public void SetIKRotationWeight(AvatarIKGoal goal, float value) => m_ikRotationWeights[goal] = Mathf.Clamp01(value);
         /// <summary>Null, as Unity answers for an Animator without a humanoid avatar.</summary>
         public Transform GetBoneTransform(HumanBodyBones humanBoneId) => null;
 
