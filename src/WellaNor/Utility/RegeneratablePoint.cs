@@ -23,7 +23,7 @@ namespace WellaNor.Utility
         {
             // Runs when the component is reset in the editor, taking the first child as the
             // starting point.
-            if (transform.GetChild(0))
+            if (transform.childCount > 0)
                 point = transform.GetChild(0).gameObject;
         }
 
