@@ -588,7 +588,7 @@ namespace JG_Lib
         /// </summary>
         public static Vector3 GetNavigablePos(this Vector3 start, Vector3 target, float charaHeigth)
         {
-            return NavigatorSampler.GetNavigablePos(start, target, charaHeigth, (NavigatorDataSO)null);
+            return NavigatorSampler.GetNavigablePos(start, target, charaHeigth, null);
         }
 
         /// <summary>

@@ -380,7 +380,7 @@ namespace JaldeDex
                 uint lastIdleTime = ActiveWindowExtentions.GetLastIdleDur();
 
                 // Milliseconds are truncated to whole seconds: 2999 ms becomes 2.
-                lastIdleInSec = (uint)(lastIdleTime / 1000);
+                lastIdleInSec = lastIdleTime / 1000;
 
                 // Realtime waits are unaffected by Time.timeScale.
                 yield return new WaitForSecondsRealtime(0.1f);

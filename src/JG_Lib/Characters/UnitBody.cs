@@ -442,7 +442,7 @@ namespace JG_Lib.Characters
             if(state == null)
             {
                 Debug.LogWarning("State (" +  typeof(T) + ") Was not added by inspector, adding it by code for saftey, it should be added by inspector",gameObject);
-                state = (UnitState)gameObject.AddComponent<T>();
+                state = gameObject.AddComponent<T>();
                 state.SetUp(this);
                 states.Add(state);
             }

@@ -43,7 +43,7 @@ namespace JG_Lib.Characters
             Mover.MoveType mt = GetComponent<Mover>().GetMoveType();
             if (randomizeTypeOnEnable)
             {
-                mt = (Mover.MoveType)Extentions.GetRndEnumVal<Mover.MoveType>();
+                mt = Extentions.GetRndEnumVal<Mover.MoveType>();
                 UpdateMoveType(mt);
             }
         }
