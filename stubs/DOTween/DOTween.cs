@@ -1,8 +1,9 @@
 // Stand-in for DOTween's entry points (DG.Tweening): DOTween.To over float, Vector2, Vector3 and
 // Color getters/setters, DOTween.Kill by target, the settings and control extensions on tweens
 // (SetEase, SetUpdate, SetTarget, OnUpdate, OnComplete, Kill, IsActive), and the shortcut
-// extensions the scripts call (DOScale, DOLocalMove, DOFade, DOColor, DOKill). A shortcut's tween has its component as target: DOKill
-// on that component kills it, and destroying the component kills it too.
+// extensions the scripts call (DOScale, DOLocalMove, DOFade, DOColor, DOKill). A shortcut's tween
+// has its component as target: DOKill on that component kills it, and destroying the component
+// kills it too.
 using System.Linq;
 using DG.Tweening.Core;
 using UnityEngine;
@@ -91,11 +92,6 @@ namespace DG.Tweening
             Target(DOTween.To(() => target.color, v => target.color = v, endValue, duration), target);
 
         /// <summary>Kills every tween whose target is this component; returns how many.</summary>
-        public static int DOKill(this Component target, bool complete = false)
-        {
-            var tweens = TweenManager.Live.Where(t => ReferenceEquals(t.m_target, target)).ToList();
-            foreach (var t in tweens) t.Kill(complete);
-            return tweens.Count;
-        }
+        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
     }
 }
