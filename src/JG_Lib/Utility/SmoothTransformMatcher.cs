@@ -46,28 +46,29 @@ namespace JG_Lib.Utility
         {
             // This stays zero if moveType holds no listed value.
             Vector3 newPos = new Vector3();
+            Vector3 targetPos = target.position + offset;
             switch (moveType)
             {
                 case MoveType.Lerp:
                     // Lerp clamps t. At speed 7 and 60 fps it covers about 0.117 of the remaining
                     // gap each frame.
-                    newPos = Vector3.Lerp(follower.position, target.position + offset, followSpeed * Time.deltaTime);
+                    newPos = Vector3.Lerp(follower.position, targetPos, followSpeed * Time.deltaTime);
                     break;
                 case MoveType.Slerp:
                     // Slerp treats both positions as directions from the world origin.
-                    newPos = Vector3.Slerp(follower.position, target.position + offset, followSpeed * Time.deltaTime);
+                    newPos = Vector3.Slerp(follower.position, targetPos, followSpeed * Time.deltaTime);
                     break;
                 case MoveType.MoveTowards:
                     // This moves at most followSpeed units per second and never overshoots.
-                    newPos = Vector3.MoveTowards(follower.position, target.position + offset, followSpeed * Time.deltaTime);
+                    newPos = Vector3.MoveTowards(follower.position, targetPos, followSpeed * Time.deltaTime);
                     break;
                 case MoveType.SmoothDamp:
                     // dampVel carries the velocity between frames. smoothDampTime sets the
                     // approach time, and followSpeed caps the speed.
-                    newPos = Vector3.SmoothDamp(follower.position, target.position + offset, ref dampVel, smoothDampTime, followSpeed, Time.deltaTime);
+                    newPos = Vector3.SmoothDamp(follower.position, targetPos, ref dampVel, smoothDampTime, followSpeed, Time.deltaTime);
                     break;
                 case MoveType.Hermite:
-                    newPos = Mathfx.Hermite(follower.position, target.position + offset, followSpeed * Time.deltaTime);
+                    newPos = Mathfx.Hermite(follower.position, targetPos, followSpeed * Time.deltaTime);
                     break;
             }
             return newPos;
