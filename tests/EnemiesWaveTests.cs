@@ -93,6 +93,15 @@ namespace Game.Tests
             Engine.Run(1f);
             Assert.Equal((1, false), (completed, rnd.isRunning));
             Assert.Equal(7, SpawnedXs("Imp").Count);
+
+            // Switched off mid-wave, it runs again once back on.
+            rnd.ActivateWave();
+            Engine.Run(0.3f);
+            rnd.gameObject.SetActive(false);
+            rnd.gameObject.SetActive(true);
+            rnd.ActivateWave();
+            Engine.Run(1.5f);
+            Assert.Equal((2, false), (completed, rnd.isRunning));
         }
 
         [Theory]
@@ -138,6 +147,14 @@ namespace Game.Tests
             for (int i = 0; i < 10; i++) Engine.Step(1 / 60f);
             Assert.InRange(started, 5, 10);
             Assert.True(manager.isRunning);
+
+            // Switched off and on, it can be started again.
+            manager.gameObject.SetActive(false);
+            manager.gameObject.SetActive(true);
+            started = 0;
+            manager.ActivateManager();
+            for (int i = 0; i < 10; i++) Engine.Step(1 / 60f);
+            Assert.InRange(started, 5, 10);
         }
     }
 }

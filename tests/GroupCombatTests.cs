@@ -371,15 +371,18 @@ namespace Game.Tests
         [Fact]
         public void AnAttackerGetsTheNearestFreeSpotWhichFreesWhenItStopsAskingOrIsGone()
         {
-            AICombatDataCircle ring = null;
-            GameObject a = null, b = null, c = null;
+            AICombatDataCircle ring = null, tower = null;
+            GameObject a = null, b = null, c = null, d = null, e = null;
             Engine.Build(() =>
             {
                 ring = Thing("Target", Vector3.zero).AddComponent<AICombatDataCircle>();
                 Engine.SetField(ring, "maxAttackers", 2); // spots south and north
                 (a, b, c) = (Thing("A", V(0, -5)), Thing("B", V(1, -5)), Thing("C", V(0, 5)));
+                tower = Thing("Tower", V(20, 0)).AddComponent<AICombatDataCircle>();
+                Engine.SetField(tower, "maxAttackers", 4); // spots west, south, east and north
+                (d, e) = (Thing("D", V(20, -5)), Thing("E", V(20.1f, -5)));
             });
-            void Gets(Vector3 want, GameObject who, float offset = -1) => Assert.True(Vector3.Distance(want, ring.GetPosition(who, offset)) < 1e-3f, who.name);
+            void Gets(Vector3 want, GameObject who, float offset = -1, AICombatDataCircle at = null) => Assert.True(Vector3.Distance(want, (at ?? ring).GetPosition(who, offset)) < 1e-3f, who.name);
             Gets(V(0, -3), a, 3);
             Gets(V(0, 1), c);
             Gets(Vector3.zero, b); // none free: the target itself
@@ -390,6 +393,11 @@ namespace Game.Tests
             Gets(V(0, 1), a);
             ring.RemoveAttacker(b);
             Gets(V(0, -1), a); // its own nearest spot is free again
+
+            // Its nearest spot taken, an attacker keeps the free one it holds at each ask.
+            Gets(V(20, -1), d, at: tower);
+            Gets(V(21, 0), e, at: tower);
+            Gets(V(21, 0), e, at: tower);
         }
 
         [Fact]

@@ -52,6 +52,7 @@ namespace Game.Tests
             Markers();
             var spark = Engine.CreatePrefab("Spark");
             var shard = Engine.CreatePrefab("Shard");
+            var flash = Engine.CreatePrefab("Flash");
             // A pooled bolt: straight to where the target stood, then homing onto it; its trail
             // shows from the launch until that first point.
             var bolt = Engine.CreatePrefab("Bolt");
@@ -82,9 +83,10 @@ namespace Game.Tests
                 lob = Arrow3D(Go("Lob", new Vector3(0, 0, 6)), ("moveMode", AbsArrow.MoveMode.TravelInArc));
                 Add<ArrowProgressor>(lob.gameObject, ("travelPToEvents", new List<ArrowProgressor.FToEvent> { new ArrowProgressor.FToEvent { e = split } }));
                 Add<ArrowSubObjCreator>(lob.gameObject, ("obj", shard));
-                // A flare shot at a point, which tells when it is halfway there.
-                flare = Arrow3D(Go("Flare", new Vector3(0, 0, -6)), ("travelSpeed", 5f));
+                // A flare shot at a point, which tells when it is halfway there and flashes there.
+                flare = Arrow3D(Go("Flare", new Vector3(0, 0, -6)), ("travelSpeed", 5f), ("detectionType", AbsArrow.DetectionType.Distance));
                 Add<ArrowProgressor>(flare.gameObject, ("travelPToEvents", new List<ArrowProgressor.FToEvent> { new ArrowProgressor.FToEvent { e = halfway } }));
+                Add<ArrowContacts>(flare.gameObject, ("collisionEffect", flash), ("effectsSpawnPoint", flare.transform), ("makeEffectOnBasic", true), ("attachCollisionEffect", true));
                 // A 2D dart that flies along its right axis, turning after the bird.
                 var d = Go("Dart", Vector3.zero);
                 Add<Rigidbody2D>(d, ("m_GravityScale", 0f));
@@ -128,6 +130,7 @@ namespace Game.Tests
             var hit = GameObject.Find("Spark(Clone)").transform;
             Assert.True(Vector3.Distance(b.transform.position, hit.position) < 1e-4f);
             Assert.Equal("Chest", hit.parent.name);
+            Assert.Null(GameObject.Find("Flash(Clone)").transform.parent); // the flare had only a point
             Assert.True(Vector3.Distance(b.transform.position, dummy.transform.position) < 0.6f);
             Assert.Null(Object.FindObjectOfType<AbsArrowHomingTarget>());
             Engine.Run(0.5f);

@@ -19,6 +19,12 @@ namespace Game.Tests
             Assert.Equal("Ada", again.ReadVar_T("name", ""));
             Assert.False(again.HasVar("never written"));
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(DataPath, "Progress.sav")));
+
+            // A name with its profile's own extension names the same file, not "Progress.json.json".
+            var json = ScriptableObject.CreateInstance<SaveSystemPathFinderProfile>();
+            Engine.SetField(json, "extention", ".json");
+            new SimpleSaver("Progress.json", json).WriteVar("level", 4);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(DataPath, "Progress.json")));
         }
 
         [Fact]

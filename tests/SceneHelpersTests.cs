@@ -199,7 +199,8 @@ namespace Game.Tests
             CutSceneFaderAlpha fader = null;
             CanvasGroup overlay = null;
             P_LightTweenController lights = null;
-            Light lamp = null;
+            Light lamp = null, porchLight = null;
+            LightsControllerV2 porch = null;
             Renderer water = null, crate = null;
             SpriteRenderer sprite = null;
             MatColorController tint = null;
@@ -221,6 +222,9 @@ namespace Game.Tests
                 lamp = Add<Light>(lampGo, ("m_Intensity", 2f));
                 var tweener = Add<SimpleLightTweener>(lampGo, ("l", lamp), ("controlMode", SimpleLightTweener.ControlMode.Intensity));
                 lights = Add<P_LightTweenController>(Go("Lights"), ("tweeners", new[] { tweener }));
+                var porchGo = Go("Porch");
+                porchLight = Add<Light>(porchGo);
+                porch = Add<LightsControllerV2>(porchGo, ("l", porchLight), ("startActivity", AdvancedActivity.On));
 
                 var waterMat = new Material(Shader.Find("Standard"));
                 waterMat.SetTextureOffset("_MainTex", new Vector2(0.25f, 0));
@@ -268,6 +272,12 @@ namespace Game.Tests
             Assert.Equal(0f, lamp.intensity);
             Assert.Equal(Color.blue, crate.sharedMaterials[0].color);
             Assert.Equal(200, sprite.sortingOrder);
+
+            // A lit porch light whose condition fails goes off at the refresh.
+            Assert.True(porchLight.enabled);
+            porch.canBeTurnedOn.Connect(() => false);
+            porch.RefreshActivity();
+            Assert.False(porchLight.enabled);
         }
 
         [Fact]

@@ -198,6 +198,7 @@ namespace JG_Lib
             runningData.Clear();
             allData.Clear();
             runningAnimStates.Clear();
+            runningAnimStatesNames.Clear();
             foreach (var enumChekedValue in Extentions.GetEnumValues<JG_AnimatorStateDataType>())
             {
                 // Every info found gets TouchState called on it.

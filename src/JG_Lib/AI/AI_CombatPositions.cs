@@ -83,13 +83,13 @@ namespace JG_Lib.AI
                 //then set it
 
                 var sortedPos = GetPositionsSortedByClosest(attacker);
-                // If a closer spot exists, the attacker is moved to the nearest empty one; with
-                // every other spot taken it keeps its own.
+                // If a closer spot exists, the attacker is moved to the nearest empty one when that
+                // is closer than its own; otherwise it keeps its own.
                 if (sortedPos[0] != positions[index])
                 {
                     //closest pos is 0
                     int nearestEmpty = GetIndexForNewOccupier(attacker);
-                    if (nearestEmpty >= 0) index = nearestEmpty;
+                    if (nearestEmpty >= 0 && sortedPos.IndexOf(positions[nearestEmpty]) < sortedPos.IndexOf(positions[index])) index = nearestEmpty;
                 }
                 // SetAttacker frees the attacker's old spot first, so it never holds two spots at
                 // once.

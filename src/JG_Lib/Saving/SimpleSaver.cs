@@ -113,10 +113,9 @@ public class SimpleSaver
     /// </summary>
     public SimpleSaver(string compoundFileName, SaveSystemPathFinderProfile profile)
     {
-        // Must come before the profile is set, because the setter already reads file to strip the
-        // extension.
-        CompoundFileName = compoundFileName;
+        // The profile is set first, because the setter reads file to strip its extension.
         file = profile;
+        CompoundFileName = compoundFileName;
     }
 
     public SimpleSaver()

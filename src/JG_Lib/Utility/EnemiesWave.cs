@@ -61,13 +61,15 @@ namespace JG_Lib.Utility
             {
                 this.s.onUnitActivated -= OnLastUnitActivated;
             }
+            // Deactivating stops the spawning coroutines, so the wave can be activated again.
+            this.isRunning = false;
         }
         #endregion
 
         public void ActivateWave()
         {
-            // Stops a second spawning run from starting. Only StopWave or CompleteWave clears the
-            // flag.
+            // Stops a second spawning run from starting. StopWave, CompleteWave or a disable clears
+            // the flag.
             if (this.isRunning)
                 return;
 

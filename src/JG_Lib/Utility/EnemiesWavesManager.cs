@@ -43,6 +43,12 @@ namespace JG_Lib.Utility
 			}
 		}
 
+		private void OnDisable ()
+		{
+			// Deactivating stops the spawning coroutine, so the manager can be activated again.
+			isRunning = false;
+		}
+
 		public void ActivateManager ()
 		{
 			// Calls made while running are ignored. A fresh start always begins at wave 0.

@@ -43,16 +43,15 @@ namespace JG_Lib.Utility
 		}
 		void SetActivity(bool newActivity)
 		{
-			// A state the light already has skips the canBeTurnedOn check, e.g. a light that is on
-			// stays on.
-			if (this.l && this.l.enabled == newActivity)
-			{
-				return;
-			}
 			// When the condition fails, any request becomes off.
 			if (!this.canBeTurnedOn.GetResult())
 			{
 				newActivity = false;
+			}
+			// A state the light already has is left as it is.
+			if (this.l && this.l.enabled == newActivity)
+			{
+				return;
 			}
 			if (!this.l)
 			{

@@ -94,8 +94,8 @@ namespace WellaNor.Utility
             effect.transform.rotation = effectsSpawnPoint.rotation;
             if (attachCollisionEffect)
             {
-                // Needs a target transform, which an arrow set up with only a position lacks.
-                Transform bodyPiece = CharaBodyPiece.GetPieceFrom(arrow.GetActualRefTarget, attachPosition, customAttachPosition);
+                // An arrow set up with only a position has no target, so its effect stays unparented.
+                Transform bodyPiece = arrow.GetActualRefTarget ? CharaBodyPiece.GetPieceFrom(arrow.GetActualRefTarget, attachPosition, customAttachPosition) : null;
 
                 Transform bodyPieceTrans = bodyPiece != null ? bodyPiece.transform : arrow.GetActualRefTarget;
                 effect.transform.SetParent(bodyPieceTrans);
