@@ -398,6 +398,11 @@ namespace Game.Tests
             Gets(V(20, -1), d, at: tower);
             Gets(V(21, 0), e, at: tower);
             Gets(V(21, 0), e, at: tower);
+
+            // The ring's spots go with their target.
+            Object.Destroy(tower.gameObject);
+            Engine.Run(0.1f);
+            Assert.Null(GameObject.Find("Tower_PositionsHead"));
         }
 
         [Fact]

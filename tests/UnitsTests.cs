@@ -161,7 +161,7 @@ namespace Game.Tests
             Assert.True(unit.GetComponent<Collider>().enabled);
             Assert.True(model.enabled);
             Assert.Equal(1f, model.material.color.a, 3);
-            Assert.Equal((1f, 1f, 0.6f, 0f), (model.material.GetFloat("_OutlineWidth"), model.material.GetFloat("_N_F_O"),
+            Assert.Equal((1f, 1f, 0.6f, 1f), (model.material.GetFloat("_OutlineWidth"), model.material.GetFloat("_N_F_O"),
                 cape.material.GetFloat("_OutlineWidth"), cape.material.GetFloat("_N_F_O")));
             Assert.Equal(1, woke);
 

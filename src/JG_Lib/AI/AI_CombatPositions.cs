@@ -194,6 +194,14 @@ namespace JG_Lib.AI
             runTimePosHead.transform.position = transform.position;
         }
 
+        void OnDestroy()
+        {
+            // The head is not a child of the target, so it goes with it here; it may be gone first
+            // when the scene closes.
+            if (runTimePosHead)
+                Destroy(runTimePosHead.gameObject);
+        }
+
     }
 
     public class AICombatDataTransform : AICombatDataBase

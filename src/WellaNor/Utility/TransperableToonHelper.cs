@@ -105,9 +105,9 @@ public class TransperableToonHelper : MonoBehaviour
                // keep their values.
                r.materials[outMat.Key].SetFloat(outLine, leTo);
 
-               // The outline flag and the "Always" pass are on only when the width is exactly 1.
+               // The outline flag and the "Always" pass are on when the width is at least 0.5.
                r.materials[outMat.Key].SetFloat("_N_F_O", IsOutlineEnabled(leTo));
-               r.materials[outMat.Key].SetShaderPassEnabled("Always", Mathf.Approximately(leTo, 1));
+               r.materials[outMat.Key].SetShaderPassEnabled("Always", leTo >= 0.5f);
             }
          }
 
@@ -156,10 +156,10 @@ public class TransperableToonHelper : MonoBehaviour
                var r = outs.Key;
                foreach (var outMat in allOutsOfRend)
                {
-                  // The end state uses the same exactly-1 rule as the instant path.
+                  // The end state uses the same at-least-0.5 rule as the instant path and the tween.
                   float leTo = Math.Abs(to - -1) < Mathf.Epsilon ? outMat.Value : to;
                   r.materials[outMat.Key].SetFloat("_N_F_O", IsOutlineEnabled(leTo));
-                  r.materials[outMat.Key].SetShaderPassEnabled("Always", Mathf.Approximately(leTo, 1));
+                  r.materials[outMat.Key].SetShaderPassEnabled("Always", leTo >= 0.5f);
                }
             }
          });
@@ -168,7 +168,7 @@ public class TransperableToonHelper : MonoBehaviour
    float IsOutlineEnabled(float to)
    {
       float res = 0;
-      if(Mathf.Approximately(to, 1.0f))
+      if(to >= 0.5f)
          res = 1;
       return res;
    }
